@@ -670,13 +670,13 @@ public class EnemyController2D : MonoBehaviour
 			AudioClip sndComponent = stateSounds[Random.Range(0, stateSounds.Length)];
 			float pitchRandomizer = 1.0f;
 			if(usePitchRandomizer){
-				// With the default randomness of 0.2, the pitch is picked between 0.8 and 1.2. The
-				// picked value is not passed to the audio call below.
+				// With the default randomness of 0.2, the pitch is picked between 0.8 and 1.2.
 				pitchRandomizer = Random.Range(1.0f - soundEffectPitchRandomness, 1.0f + soundEffectPitchRandomness);
 			}
 			
 			// This uses the AudioSource on this object, so the AI needs one for any non-empty
 			// sound list.
+			audio.pitch = pitchRandomizer;
 			audio.PlayOneShot(sndComponent);
 		}	
 	}

@@ -84,8 +84,7 @@ public sealed class GameDataManager {
         if(playerData != null) {
             Type type = playerData.GetType();
             if(type.GetProperty(property) != null) {
-                // Returns the PropertyInfo descriptor, not the property's value.
-                result = type.GetProperty(property);
+                result = type.GetProperty(property).GetValue(playerData, null);
             }
         }
 
@@ -339,8 +338,8 @@ public sealed class GameDataManager {
     }
 
     /// <summary>
-    /// This class is not a MonoBehaviour, so Unity does not call this itself; something else must
-    /// call it.
+    /// This class is not a MonoBehaviour, so Unity does not call this itself; GameDataManagerWrapper
+    /// hands its OnGUI on to it.
     /// </summary>
     public void OnGUI()
     {
@@ -397,6 +396,10 @@ public class GameDataManagerWrapper : MonoBehaviour {
 	void Update () {
 
 	}
+
+    void OnGUI () {
+        gameDataManager.OnGUI();
+    }
 
 
 

@@ -30,9 +30,10 @@ public class ole_playMovie : MonoBehaviour
 		}
 			
 		language = Language.GetLanguage();
-		// With fileName "intro" and language "en", the path ends in "intro_en.mp4". Nothing plays
-		// if that file is missing, and any input cancels playback.
-		string path = path2 + fileName + "_" + language + ".mp4";
+		// The package unpacks into the folder that holds it. With fileName "intro" and language
+		// "en", the path ends in "intro_en.mp4". Nothing plays if that file is missing, and any
+		// input cancels playback.
+		string path = System.IO.Path.GetDirectoryName(path2) + "/" + fileName + "_" + language + ".mp4";
 		if (ExpansionPackageUtility.FileExists(path))
 			iPhoneUtils.PlayMovieURL(path, Color.black, iPhoneMovieControlMode.CancelOnInput);
 

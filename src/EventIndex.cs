@@ -1,0 +1,6 @@
+/// <summary>
+/// The ids of the events EventDispatcher carries.
+/// </summary>
+public enum EventIndex
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Mesh data kept with each SpriteSet sprite.
+/// </summary>
+[System.Serializable]
+public class MeshData
+{
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Run once the save data has loaded.
+/// </summary>
+public delegate void OnInitializedCallback();

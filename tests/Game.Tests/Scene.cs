@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts from an empty scene; the saves go to a folder of this run.</summary>
+public abstract class SceneTest
+{
+	public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+
+	protected SceneTest()
+	{
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
+		Environment.SetEnvironmentVariable("EXTERNAL_STORAGE", Path.Combine(DataPath, "sdcard"));
+		Host.Reset();
+	}
+
+	/// <summary>An object whose components get their fields before Awake, as from a scene.</summary>
+	protected static GameObject Inactive(string name, Vector3 position)
+	{
+		GameObject go = new GameObject(name);
+		go.active = false;
+		go.transform.position = position;
+		return go;
+	}
+
+	protected static BoxCollider Box(string name, Vector3 center, Vector3 size, bool trigger = false)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = center;
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.size = size;
+		box.isTrigger = trigger;
+		return box;
+	}
+
+	protected static void Frames(int count)
+	{
+		for(int i = 0; i < count; i++)
+			Host.Step();
+	}
+}
