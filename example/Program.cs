@@ -19,6 +19,7 @@ static class Program
 		spawn.transform.position = new Vector3(0, 3, 0);
 		GameObject hero = new GameObject("HRO");
 		hero.active = false;
+		hero.tag = "Player";
 		hero.AddComponent<Controller2D>().spawnPoint = spawn.transform;
 		hero.active = true;
 
