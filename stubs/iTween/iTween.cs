@@ -13,7 +13,7 @@ public class iTween : MonoBehaviour
 	Kind kind;
 	Hashtable args;
 	float time, delay, elapsed;
-	bool started;
+	bool running;
 	Color[] fromColors;
 	Renderer[] renderers;
 	Color toColor;
@@ -77,9 +77,9 @@ public class iTween : MonoBehaviour
 				return;
 			dt = -delay;
 		}
-		if(!started)
+		if(!running)
 		{
-			started = true;
+			running = true;
 			Begin();
 			Send("onstart", null);
 		}
