@@ -15,6 +15,8 @@ public abstract class SceneTest
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
 		Environment.SetEnvironmentVariable("EXTERNAL_STORAGE", Path.Combine(DataPath, "sdcard"));
 		Host.Reset();
+		Screen.width = 1024;
+		Screen.height = 768;
 	}
 
 	/// <summary>An object whose components get their fields before Awake, as from a scene.</summary>
