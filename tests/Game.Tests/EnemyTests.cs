@@ -18,7 +18,7 @@ public class EnemyTests : SceneTest
 		hero.active = true;
 	}
 
-	static EnemyController2D Enemy(float x, EnemyController2D.AITypes type, System.Action<EnemyController2D> setup = null)
+	internal static EnemyController2D Enemy(float x, EnemyController2D.AITypes type, System.Action<EnemyController2D> setup = null)
 	{
 		GameObject go = Inactive("Enemy", new Vector3(x, 1, 0));
 		Animation animation = go.AddComponent<Animation>();
