@@ -288,7 +288,6 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float timeScale = 1f;
-		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount { get; private set; }
 		internal static float unscaledDeltaTime;
 
@@ -297,13 +296,12 @@ namespace UnityEngine
 			unscaledDeltaTime = dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
-			realtimeSinceStartup += dt;
-			frameCount++;
+				frameCount++;
 		}
 
 		internal static void Reset()
 		{
-			time = deltaTime = realtimeSinceStartup = unscaledDeltaTime = 0f;
+			time = deltaTime = unscaledDeltaTime = 0f;
 			timeScale = 1f;
 			frameCount = 0;
 		}
@@ -338,7 +336,6 @@ namespace UnityEngine
 		public static bool GetButtonUp(string name) { return !frameHeld.Contains(name) && lastHeld.Contains(name); }
 		public static bool GetMouseButton(int button) { return GetButton("mouse " + button); }
 		public static bool GetMouseButtonDown(int button) { return GetButtonDown("mouse " + button); }
-		public static bool GetMouseButtonUp(int button) { return GetButtonUp("mouse " + button); }
 
 		public static void SetAxis(string name, float value) { axes[name] = value; }
 		public static void SetButton(string name, bool down) { if(down) held.Add(name); else held.Remove(name); }

@@ -56,9 +56,6 @@ namespace UnityEngine
 			if(playing == null || playing.name != name)
 				Play(name);
 		}
-		public void CrossFade(string name) { CrossFade(name, 0.3f); }
-
-		public void Stop() { playing = null; }
 
 		// A Once (or Default) state stops after its length; the others play on.
 		internal override void EngineUpdate()
@@ -83,7 +80,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float pitch = 1f;
-		public float volume = 1f;
 		public bool loop;
 		public float time;
 		bool playing;

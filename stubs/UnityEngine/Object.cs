@@ -357,8 +357,6 @@ namespace UnityEngine
 				p._children.Add(this);
 		}
 
-		public Transform root { get { return _parent == null ? this : _parent.root; } }
-
 		public Matrix4x4 localToWorldMatrix
 		{
 			get

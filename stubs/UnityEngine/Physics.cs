@@ -50,9 +50,6 @@ namespace UnityEngine
 		public Vector3 point;
 		public Vector3 normal;
 		public Vector3 moveDirection;
-		public float moveLength;
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public class CharacterController : Collider
@@ -110,7 +107,7 @@ namespace UnityEngine
 					Vector3 normal = Vector3.zero;
 					normal[axis] = motion[axis] > 0 ? -1f : 1f;
 					flags |= axis == 1 ? (motion.y < 0 ? CollisionFlags.Below : CollisionFlags.Above) : CollisionFlags.Sides;
-					hits.Add(new ControllerColliderHit { controller = this, collider = blocker, normal = normal, point = box.center - normal * box.extents[axis], moveDirection = motion.normalized, moveLength = motion.magnitude });
+					hits.Add(new ControllerColliderHit { controller = this, collider = blocker, normal = normal, point = box.center - normal * box.extents[axis], moveDirection = motion.normalized });
 				}
 			}
 			transform.position += moved;
@@ -128,7 +125,6 @@ namespace UnityEngine
 		public Vector3 point;
 		public Vector3 normal;
 		public float distance;
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public static class Physics

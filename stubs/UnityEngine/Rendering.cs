@@ -14,7 +14,6 @@ namespace UnityEngine
 		public Vector3[] vertices { get { return (Vector3[])_vertices.Clone(); } set { _vertices = (Vector3[])value.Clone(); RecalculateBounds(); } }
 		public Vector2[] uv { get { return (Vector2[])_uv.Clone(); } set { _uv = (Vector2[])value.Clone(); } }
 		public int[] triangles { get { return (int[])_triangles.Clone(); } set { _triangles = (int[])value.Clone(); } }
-		public int vertexCount { get { return _vertices.Length; } }
 
 		public void Clear()
 		{
@@ -35,7 +34,6 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh ?? (sharedMesh = new Mesh()); } set { sharedMesh = value; } }
 	}
 
 	public class Texture : Object
@@ -63,7 +61,6 @@ namespace UnityEngine
 		public void SetPixel(int x, int y, Color color) { pixels[x + y * width] = color; }
 		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(x, 0, width - 1) + Mathf.Clamp(y, 0, height - 1) * width]; }
 		public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, pixels.Length); }
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 	}
@@ -74,10 +71,9 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset = Vector2.zero;
-		public Vector2 mainTextureScale = Vector2.one;
 
 		public Material(string contents) { shaderText = contents; }
-		public Material(Material source) { shaderText = source.shaderText; color = source.color; mainTexture = source.mainTexture; mainTextureOffset = source.mainTextureOffset; mainTextureScale = source.mainTextureScale; }
+		public Material(Material source) { shaderText = source.shaderText; color = source.color; mainTexture = source.mainTexture; mainTextureOffset = source.mainTextureOffset; }
 	}
 
 	public class Renderer : Component
@@ -123,7 +119,6 @@ namespace UnityEngine
 	{
 		public Texture texture;
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public Rect pixelInset;
 	}
 
 	public class Camera : Behaviour
