@@ -10,12 +10,7 @@ public class EnemyTests : SceneTest
 	public EnemyTests()
 	{
 		Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(200, 1, 4));
-		GameObject spawn = new GameObject("Spawn");
-		spawn.transform.position = new Vector3(-60, 1, 0);
-		hero = Inactive("HRO", Vector3.zero);
-		hero.tag = "Player";
-		hero.AddComponent<Controller2D>().spawnPoint = spawn.transform;
-		hero.active = true;
+		hero = Hero(new Vector3(-60, 1, 0)).gameObject;
 	}
 
 	internal static EnemyController2D Enemy(float x, EnemyController2D.AITypes type, System.Action<EnemyController2D> setup = null)

@@ -8,12 +8,7 @@ public class PlayerTests : SceneTest
 	public PlayerTests()
 	{
 		Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(200, 1, 4));
-		GameObject spawn = new GameObject("Spawn");
-		spawn.transform.position = new Vector3(0, 1.5f, 0);
-		GameObject hero = Inactive("HRO", Vector3.zero);
-		player = hero.AddComponent<Controller2D>();
-		player.spawnPoint = spawn.transform;
-		hero.active = true;
+		player = Hero(new Vector3(0, 1.5f, 0));
 	}
 
 	Vector3 Position { get { return player.transform.position; } }

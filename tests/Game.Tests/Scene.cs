@@ -28,6 +28,19 @@ public abstract class SceneTest
 		return go;
 	}
 
+	/// <summary>The player, tagged as in the game's scenes, with its spawn point.</summary>
+	protected static Controller2D Hero(Vector3 spawnPosition)
+	{
+		GameObject spawn = new GameObject("Spawn");
+		spawn.transform.position = spawnPosition;
+		GameObject hero = Inactive("HRO", Vector3.zero);
+		hero.tag = "Player";
+		Controller2D controller = hero.AddComponent<Controller2D>();
+		controller.spawnPoint = spawn.transform;
+		hero.active = true;
+		return controller;
+	}
+
 	protected static BoxCollider Box(string name, Vector3 center, Vector3 size, bool trigger = false)
 	{
 		GameObject go = new GameObject(name);
