@@ -31,26 +31,31 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			GameObject go = original as GameObject;
-			Component c = original as Component;
-			if(go == null && c == null)
+			if(!(original is GameObject) && !(original is Component))
 				return original.Copy();
-			GameObject source = go ?? c.gameObject;
-			GameObject clone = source.CloneHierarchy(null);
-			clone.name = source.name + "(Clone)";
-			clone.ActivateAs(source);
-			return go != null ? (Object)clone : clone.components[source.components.IndexOf(c)];
+			return CloneInScene(original, null);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		{
+			return CloneInScene(original, clone =>
+			{
+				clone.transform.position = position;
+				clone.transform.rotation = rotation;
+			});
+		}
+
+		// Clones the object's GameObject, places it, then activates it as the original is; for a
+		// component, returns the clone's component.
+		static Object CloneInScene(Object original, Action<GameObject> place)
 		{
 			GameObject go = original as GameObject;
 			Component c = original as Component;
 			GameObject source = go ?? c.gameObject;
 			GameObject clone = source.CloneHierarchy(null);
 			clone.name = source.name + "(Clone)";
-			clone.transform.position = position;
-			clone.transform.rotation = rotation;
+			if(place != null)
+				place(clone);
 			clone.ActivateAs(source);
 			return go != null ? (Object)clone : clone.components[source.components.IndexOf(c)];
 		}
