@@ -22,7 +22,7 @@ public class EmitOneShot : MonoBehaviour {
 	void OnEnable ()
 	{
 		// Runs on every enable, including the first one after Awake.
-		if(emitOnAwake)
+		if(emitOnAwake || emitOnEnable)
 			StartCoroutine(emitParticles());
 	}
 	public virtual IEnumerator emitParticles ()

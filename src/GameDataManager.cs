@@ -18,6 +18,7 @@ public sealed class GameDataManager {
     private LevelVO currentLevel;
     public LevelPerformanceVO currentLevelPerformance;
     public ScoreAttributesVO currentScoreAttributes;
+    public int cogsFoundBeforeRun;
     private float levelBeganTime;
 
     // Game state data
@@ -167,6 +168,7 @@ public sealed class GameDataManager {
             currentLevelPerformance = new LevelPerformanceVO(currentLevel.Id);
             playerData.LevelPerformances.Add(currentLevelPerformance);
         }
+        cogsFoundBeforeRun = currentLevelPerformance.CogsFound.Count;
 
     }
 

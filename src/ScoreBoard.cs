@@ -443,7 +443,7 @@ public class ScoreBoard : MonoBehaviour
 		// record counts as a new high score. More deaths than before is also stamped as a record.
 		if (levelPerformance.HighScoreAttributes == null || scoreData.Score > levelPerformance.HighScoreAttributes.Score) {
 			stamp_high_score.SetActiveRecursively (true);
-		} else if (scoreData.CogsCollected.Count > levelPerformance.CogsFound.Count) {
+		} else if (scoreData.CogsCollected.Count > gameDataManager.cogsFoundBeforeRun) {
 			stamp_most_cogs.SetActiveRecursively (true);
 		} else if (scoreData.ShardsCollected > levelPerformance.RecordShardsCollected) {
 			stamp_most_shards.SetActiveRecursively (true);

@@ -354,10 +354,9 @@ public class SimpleSerializer
 		int startIdx		= __value.IndexOf("(") + 1;
 		int endIdx			= __value.IndexOf(")");
 		string subString	= __value.Substring(startIdx, endIdx-startIdx);
-		string[] items		= subString.Split(',');
+		string[] items		= subString.Length == 0 ? new string[0] : subString.Split(',');
 		
-		// Split always returns at least one element, so this never fails; "()" gives one empty
-		// item.
+		// "()" gives no items, so an empty array is refused and reads as a missing key.
 		if(items.Length == 0)
 			return false;
 		

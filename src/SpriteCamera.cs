@@ -32,7 +32,7 @@ public class SpriteCamera : MonoBehaviour
 		// These platforms sample at pixel centres, so the projection moves half a pixel so texels
 		// line up with screen pixels.
 		if(Application.platform == RuntimePlatform.WindowsEditor ||
-		   Application.platform == RuntimePlatform.WindowsEditor ||
+		   Application.platform == RuntimePlatform.WindowsPlayer ||
 		   Application.platform == RuntimePlatform.WindowsWebPlayer ||
 		   Application.platform == RuntimePlatform.XBOX360)
 		{

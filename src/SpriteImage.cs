@@ -71,7 +71,7 @@ public class SpriteImage : MonoBehaviour
 	} }
 
 	/// <summary>
-	/// Switching restarts the new animation at frame 0; values out of range are ignored.
+	/// Switching restarts the new animation at frame 0 and shows that frame; values out of range are ignored.
 	/// </summary>
 	public int currentAnimation
 	{
@@ -82,6 +82,7 @@ public class SpriteImage : MonoBehaviour
 			{
 				_currentAnimation = nextAnimation;
 				animations[_currentAnimation].Reset();
+				UpdateMesh();
 			}
 		}
 	}

@@ -78,6 +78,27 @@ public class BoardTests : SceneTest
 	}
 
 	[Fact]
+	public void MoreCogsThanTheLevelHadFoundIsStamped()
+	{
+		GameDataManager data = GameDataManager.Instance;
+		data.OnLevelBegun(21);
+		data.OnCogCollected("a");
+		data.OnShardCollected(1);
+		data.OnLevelCompleted(GameObject.Find("00_LevelAttributes"));
+		data.SaveCurrentLevelData();
+
+		data.OnLevelBegun(21);
+		data.OnCogCollected("a");
+		data.OnCogCollected("b");
+		for(int i = 0; i < 3; i++)
+			data.OnPlayerDeath("spikes");
+		data.OnLevelCompleted(GameObject.Find("00_LevelAttributes"));
+		board.OnEnterScreenRequested();
+		Assert.True(Shown("Stamp-MostCogs"));
+		Assert.False(Shown("Stamp-HighScore") || Shown("Stamp-MostDeaths"));
+	}
+
+	[Fact]
 	public void WithNoScoreDataTheBoardStaysOffScreen()
 	{
 		GameDataManager.Instance.currentScoreAttributes = null;

@@ -81,7 +81,7 @@ public class MiscTests : SceneTest
 	public void SerializerFallsBackOnBadInput()
 	{
 		SimpleSerializer reader = new SimpleSerializer();
-		string log = Console(() => reader.Deserialize("garbage; lonely= 1; float f = 1; int n = abc; int[] a = (1, x, 3); string s = t;"));
+		string log = Console(() => reader.Deserialize("garbage; lonely= 1; float f = 1; int n = abc; int[] a = (1, x, 3); string s = t; int[] k = ();"));
 		Assert.Contains("Invalid variable declaration: garbage", log);
 		Assert.Contains("Invalid type declaration: lonely= 1", log);
 		Assert.Contains("Unable to resolve type: float", log);
@@ -89,6 +89,7 @@ public class MiscTests : SceneTest
 		Assert.Equal(new[] { 1, 0, 3 }, reader.ReadArray("a"));
 		Assert.Equal(-1, reader.ReadInt("s", -1));
 		Assert.Empty(reader.ReadArray("s"));
+		Assert.Empty(reader.ReadArray("k"));
 		Assert.Equal("none", reader.ReadString("a", "none"));
 	}
 
@@ -146,6 +147,12 @@ public class MiscTests : SceneTest
 		Assert.True(go.active);
 		Frames(4);
 		Assert.False(go.active);
+
+		burst.emitOnAwake = false;
+		burst.emitOnEnable = true;
+		go.active = true;
+		Frames(1);
+		Assert.True(emitter.emit);
 	}
 
 	[Fact]

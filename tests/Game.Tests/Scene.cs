@@ -17,6 +17,7 @@ public abstract class SceneTest
 		Host.Reset();
 		Screen.width = 1024;
 		Screen.height = 768;
+		Application.platform = RuntimePlatform.LinuxPlayer;
 	}
 
 	/// <summary>An object whose components get their fields before Awake, as from a scene.</summary>

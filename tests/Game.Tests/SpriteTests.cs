@@ -58,6 +58,7 @@ public class SpriteTests : SceneTest
 
 		image.currentAnimationByName = "stand";
 		Assert.Equal("stand", image.currentAnimationByName);
+		Assert.Equal(Quad(set.sprites[2], set.sprites[2].padding.x), MeshOf(image).vertices);
 		Frames(7);
 		Assert.Equal(Quad(set.sprites[0], set.sprites[0].padding.x), MeshOf(image).vertices);
 		Frames(60);
@@ -225,5 +226,9 @@ public class SpriteTests : SceneTest
 		screen = camera.WorldToScreenPoint(new Vector3(480, 320, 0));
 		Assert.Equal(480f, screen.x, 3);
 		Assert.Equal(320f, screen.y, 3);
+
+		Application.platform = RuntimePlatform.WindowsPlayer;
+		camera.GetComponent<SpriteCamera>().UpdateProjection(480, 320);
+		Assert.Equal(29.5f, camera.WorldToScreenPoint(new Vector3(30, 40, 0)).x, 3);
 	}
 }
