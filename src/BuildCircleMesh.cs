@@ -8,7 +8,6 @@ using UnityEngine;
 public class BuildCircleMesh : MonoBehaviour
 {
 	// The unit circle; the object's scale sizes it. Each triangle of the fan covers 10 degrees.
-	private const float RADIUS = 1f;
 	private const float DEGREES_PER_SEGMENT = 10f;
 
 	private float _endAngle = 360f;
@@ -40,7 +39,7 @@ public class BuildCircleMesh : MonoBehaviour
 			GetComponent<MeshFilter>().sharedMesh = _mesh;
 		}
 
-		int segments = Mathf.CeilToInt(Mathf.Abs(_endAngle) / DEGREES_PER_SEGMENT);
+		int segments = Mathf.CeilToInt(_endAngle / DEGREES_PER_SEGMENT);
 		Vector3[] vertices = new Vector3[segments + 2];
 		int[] triangles = new int[segments * 3];
 
@@ -48,7 +47,7 @@ public class BuildCircleMesh : MonoBehaviour
 		for(int i = 0; i <= segments; i++)
 		{
 			float angle = (segments == 0 ? 0f : _endAngle * i / segments) * Mathf.Deg2Rad;
-			vertices[i + 1] = new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0f) * RADIUS;
+			vertices[i + 1] = new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0f);
 		}
 
 		for(int i = 0; i < segments; i++)
@@ -60,7 +59,6 @@ public class BuildCircleMesh : MonoBehaviour
 
 		_mesh.Clear();
 		_mesh.vertices = vertices;
-		_mesh.uv = new Vector2[vertices.Length];
 		_mesh.triangles = triangles;
 	}
 }

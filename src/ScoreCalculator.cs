@@ -4,9 +4,9 @@ namespace ProtoTest
 {
 	public class ScoreCalculator
 	{
-		public const int POINTS_PER_SHARD = 10;
-		public const int POINTS_PER_COG = 100;
-		public const int POINTS_PER_DEATH = 50;
+		private const int POINTS_PER_SHARD = 10;
+		private const int POINTS_PER_COG = 100;
+		private const int POINTS_PER_DEATH = 50;
 
 		/// <summary>
 		/// Shards and cogs collected add to the score, deaths take from it; it never drops below 0.

@@ -63,7 +63,7 @@ namespace UnityEngine
 		public static bool screenCanDarken = true;
 	}
 
-	public enum iPhoneMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+	public enum iPhoneMovieControlMode { CancelOnInput }
 
 	public static class iPhoneUtils
 	{

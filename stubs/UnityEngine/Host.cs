@@ -307,11 +307,10 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Ended, Canceled }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}
@@ -323,13 +322,12 @@ namespace UnityEngine
 		static readonly HashSet<string> held = new HashSet<string>();
 		static HashSet<string> frameHeld = new HashSet<string>();
 		static HashSet<string> lastHeld = new HashSet<string>();
-		static Touch[] pendingTouches = new Touch[0];
 
 		public static Vector3 mousePosition;
-		public static Touch[] touches { get; private set; }
+		public static readonly Touch[] touches = new Touch[0];
 		public static int touchCount { get { return touches.Length; } }
 
-		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
+		internal static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
 		public static float GetAxisRaw(string name) { return GetAxis(name); }
 		public static bool GetButton(string name) { return frameHeld.Contains(name); }
 		public static bool GetButtonDown(string name) { return frameHeld.Contains(name) && !lastHeld.Contains(name); }
@@ -340,13 +338,11 @@ namespace UnityEngine
 		public static void SetAxis(string name, float value) { axes[name] = value; }
 		public static void SetButton(string name, bool down) { if(down) held.Add(name); else held.Remove(name); }
 		public static void SetMouseButton(int button, bool down) { SetButton("mouse " + button, down); }
-		public static void SetTouches(params Touch[] list) { pendingTouches = list; }
 
 		internal static void NextFrame()
 		{
 			lastHeld = frameHeld;
 			frameHeld = new HashSet<string>(held);
-			touches = pendingTouches;
 		}
 
 		internal static void Reset()
@@ -355,17 +351,13 @@ namespace UnityEngine
 			held.Clear();
 			frameHeld = new HashSet<string>();
 			lastHeld = new HashSet<string>();
-			pendingTouches = touches = new Touch[0];
 			mousePosition = Vector3.zero;
 		}
-
-		static Input() { touches = new Touch[0]; }
 	}
 
 	public enum RuntimePlatform
 	{
-		OSXEditor, OSXPlayer, WindowsPlayer, OSXWebPlayer, WindowsWebPlayer, WindowsEditor,
-		IPhonePlayer, XBOX360, PS3, Android, LinuxPlayer
+		WindowsPlayer, WindowsWebPlayer, WindowsEditor, XBOX360, LinuxPlayer
 	}
 
 	public static class Application
@@ -453,7 +445,7 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random generator = new System.Random();
-		public static float value { get { return (float)generator.NextDouble(); } }
+		internal static float value { get { return (float)generator.NextDouble(); } }
 		/// <summary>The upper bound is excluded.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
 		public static float Range(float min, float max) { return min + (max - min) * value; }

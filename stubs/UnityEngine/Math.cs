@@ -8,7 +8,7 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
+		internal const float Rad2Deg = 180f / PI;
 		public static float Abs(float v) { return Math.Abs(v); }
 		public static int Abs(int v) { return Math.Abs(v); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
@@ -18,8 +18,7 @@ namespace UnityEngine
 		public static float Sin(float v) { return (float)Math.Sin(v); }
 		public static float Cos(float v) { return (float)Math.Cos(v); }
 		public static float Tan(float v) { return (float)Math.Tan(v); }
-		public static float Acos(float v) { return (float)Math.Acos(v); }
-		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+		internal static float Acos(float v) { return (float)Math.Acos(v); }
 		public static float Sqrt(float v) { return (float)Math.Sqrt(v); }
 		public static float Floor(float v) { return (float)Math.Floor(v); }
 		public static float Round(float v) { return (float)Math.Round(v); }
@@ -28,7 +27,7 @@ namespace UnityEngine
 		public static int RoundToInt(float v) { return (int)Math.Round(v); }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
 		public static int Clamp(int v, int min, int max) { return v < min ? min : (v > max ? max : v); }
-		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
+		internal static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 	}
 
@@ -69,13 +68,13 @@ namespace UnityEngine
 		public static Vector3 down { get { return new Vector3(0, -1, 0); } }
 		public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
 		public static Vector3 right { get { return new Vector3(1, 0, 0); } }
-		public float this[int i]
+		internal float this[int i]
 		{
 			get { return i == 0 ? x : (i == 1 ? y : z); }
 			set { if(i == 0) x = value; else if(i == 1) y = value; else z = value; }
 		}
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
-		public float magnitude { get { return Mathf.Sqrt(sqrMagnitude); } }
+		internal float magnitude { get { return Mathf.Sqrt(sqrMagnitude); } }
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public void Normalize() { this = normalized; }
 		public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
@@ -87,7 +86,7 @@ namespace UnityEngine
 			float d = Mathf.Sqrt(a.sqrMagnitude * b.sqrMagnitude);
 			return d < 1e-15f ? 0f : Mathf.Acos(Mathf.Clamp(Dot(a, b) / d, -1f, 1f)) * Mathf.Rad2Deg;
 		}
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * Mathf.Clamp01(t); }
+		internal static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * Mathf.Clamp01(t); }
 		/// <summary>Spherical interpolation of direction and linear interpolation of length.</summary>
 		public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
 		{
@@ -127,11 +126,11 @@ namespace UnityEngine
 
 	public struct Quaternion
 	{
-		public float x, y, z, w;
-		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-		public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
+		internal float x, y, z, w;
+		internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+		internal static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		internal static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
 			axis = axis.normalized;
 			if(axis.sqrMagnitude < 1e-12f)
@@ -146,7 +145,7 @@ namespace UnityEngine
 			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 		}
 
-		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+		internal static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
 		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 		public static Quaternion LookRotation(Vector3 forward, Vector3 up)
@@ -195,7 +194,7 @@ namespace UnityEngine
 			return m < 1e-12f ? identity : new Quaternion(x / m, y / m, z / m, w / m);
 		}
 
-		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+		internal static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
 		{
@@ -243,16 +242,16 @@ namespace UnityEngine
 		// apply unchanged.
 		internal System.Numerics.Matrix4x4 n;
 
-		public float this[int row, int column]
+		internal float this[int row, int column]
 		{
 			get { return n[row, column]; }
 			set { n[row, column] = value; }
 		}
 
-		public static Matrix4x4 identity { get { return new Matrix4x4 { n = System.Numerics.Matrix4x4.Identity }; } }
-		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
+		internal static Matrix4x4 identity { get { return new Matrix4x4 { n = System.Numerics.Matrix4x4.Identity }; } }
+		internal static Matrix4x4 zero { get { return new Matrix4x4(); } }
 
-		public Matrix4x4 inverse
+		internal Matrix4x4 inverse
 		{
 			get
 			{
@@ -273,22 +272,16 @@ namespace UnityEngine
 				m[3, 0] * v.x + m[3, 1] * v.y + m[3, 2] * v.z + m[3, 3] * v.w);
 		}
 
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			Vector4 r = this * new Vector4(p.x, p.y, p.z, 1);
-			return new Vector3(r.x, r.y, r.z) / r.w;
-		}
+		internal Vector3 MultiplyPoint3x4(Vector3 p) { return this * new Vector4(p.x, p.y, p.z, 1); }
 
-		public Vector3 MultiplyPoint3x4(Vector3 p) { return this * new Vector4(p.x, p.y, p.z, 1); }
-
-		public static Matrix4x4 Scale(Vector3 s)
+		internal static Matrix4x4 Scale(Vector3 s)
 		{
 			Matrix4x4 m = identity;
 			m[0, 0] = s.x; m[1, 1] = s.y; m[2, 2] = s.z;
 			return m;
 		}
 
-		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+		internal static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
 			Matrix4x4 m = identity;
 			Vector3 r = q * Vector3.right * s.x, u = q * Vector3.up * s.y, f = q * Vector3.forward * s.z;
@@ -311,7 +304,7 @@ namespace UnityEngine
 			return m;
 		}
 
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
+		internal static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
 		{
 			float f = 1f / Mathf.Tan(fov * Mathf.Deg2Rad * 0.5f);
 			Matrix4x4 m = zero;
@@ -340,20 +333,20 @@ namespace UnityEngine
 
 	public struct Bounds
 	{
-		public Vector3 center;
+		internal Vector3 center;
 		public Vector3 size;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-		public Vector3 extents { get { return size * 0.5f; } }
+		internal Vector3 extents { get { return size * 0.5f; } }
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
-		public void SetMinMax(Vector3 min, Vector3 max) { center = (min + max) * 0.5f; size = max - min; }
+		internal void SetMinMax(Vector3 min, Vector3 max) { center = (min + max) * 0.5f; size = max - min; }
 		public void Encapsulate(Vector3 p)
 		{
 			Vector3 a = min, b = max;
 			SetMinMax(new Vector3(Mathf.Min(a.x, p.x), Mathf.Min(a.y, p.y), Mathf.Min(a.z, p.z)), new Vector3(Mathf.Max(b.x, p.x), Mathf.Max(b.y, p.y), Mathf.Max(b.z, p.z)));
 		}
 		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-		public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
+		internal bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
 		public override string ToString() { return "Center: " + center + ", Extents: " + extents; }
 
 		// The world box that holds these local bounds transformed by m.
@@ -371,15 +364,14 @@ namespace UnityEngine
 	{
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 		public static Color black { get { return new Color(0, 0, 0, 1); } }
-		public static Color white { get { return new Color(1, 1, 1, 1); } }
+		internal static Color white { get { return new Color(1, 1, 1, 1); } }
 		public static Color red { get { return new Color(1, 0, 0, 1); } }
 		public static Color green { get { return new Color(0, 1, 0, 1); } }
 		public static Color blue { get { return new Color(0, 0, 1, 1); } }
 		public static Color yellow { get { return new Color(1, 0.92f, 0.016f, 1); } }
 		public static Color clear { get { return new Color(0, 0, 0, 0); } }
-		public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return x + (y - x) * t; }
+		internal static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return x + (y - x) * t; }
 		public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
 		public static Color operator -(Color x, Color y) { return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
 		public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 
 	public class AnimationClip : Object
 	{
@@ -14,12 +14,12 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
-		public string name;
-		public AnimationClip clip;
+		internal string name;
+		internal AnimationClip clip;
 		public WrapMode wrapMode;
-		public float time;
-		public float speed = 1f;
-		public float length { get { return clip.length; } }
+		internal float time;
+		internal float speed = 1f;
+		internal float length { get { return clip.length; } }
 	}
 
 	public class Animation : Behaviour
@@ -80,7 +80,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float pitch = 1f;
-		public bool loop;
 		public float time;
 		bool playing;
 
@@ -108,13 +107,8 @@ namespace UnityEngine
 			time += Time.unscaledDeltaTime * pitch;
 			if(time >= clip.length)
 			{
-				if(loop)
-					time -= clip.length;
-				else
-				{
-					playing = false;
-					time = 0f;
-				}
+				playing = false;
+				time = 0f;
 			}
 		}
 	}

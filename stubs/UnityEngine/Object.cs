@@ -29,33 +29,17 @@ namespace UnityEngine
 
 		internal Object Copy() { Object o = (Object)MemberwiseClone(); o.destroyed = o.pendingDestroy = false; return o; }
 
-		public static Object Instantiate(Object original)
-		{
-			if(!(original is GameObject) && !(original is Component))
-				return original.Copy();
-			return CloneInScene(original, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return CloneInScene(original, clone =>
-			{
-				clone.transform.position = position;
-				clone.transform.rotation = rotation;
-			});
-		}
-
 		// Clones the object's GameObject, places it, then activates it as the original is; for a
 		// component, returns the clone's component.
-		static Object CloneInScene(Object original, Action<GameObject> place)
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			GameObject go = original as GameObject;
 			Component c = original as Component;
 			GameObject source = go ?? c.gameObject;
 			GameObject clone = source.CloneHierarchy(null);
 			clone.name = source.name + "(Clone)";
-			if(place != null)
-				place(clone);
+			clone.transform.position = position;
+			clone.transform.rotation = rotation;
 			clone.ActivateAs(source);
 			return go != null ? (Object)clone : clone.components[source.components.IndexOf(c)];
 		}
@@ -112,7 +96,6 @@ namespace UnityEngine
 
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
 		internal GameObject(string name, bool active)
 		{
@@ -279,7 +262,7 @@ namespace UnityEngine
 		public Camera camera { get { return _go.camera; } }
 		public AudioSource audio { get { return _go.audio; } }
 		public Animation animation { get { return _go.animation; } }
-		public GUITexture guiTexture { get { return _go.guiTexture; } }
+		internal GUITexture guiTexture { get { return _go.guiTexture; } }
 
 		public T GetComponent<T>() where T : Component { return _go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return _go.GetComponent(type); }
@@ -370,7 +353,7 @@ namespace UnityEngine
 				return _parent == null ? m : _parent.localToWorldMatrix * m;
 			}
 		}
-		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
+		internal Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
 		public Vector3 position
 		{
@@ -423,20 +406,18 @@ namespace UnityEngine
 		internal bool done;
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type type;
+		internal Type type;
 		public RequireComponent(Type type) { this.type = type; }
 	}
 

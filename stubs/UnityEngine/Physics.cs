@@ -18,16 +18,16 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
+		internal Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 		internal override Bounds LocalBounds() { return new Bounds(center, size); }
 	}
 
 	public class CapsuleCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		public float height = 2f;
+		internal Vector3 center = Vector3.zero;
+		internal float radius = 0.5f;
+		internal float height = 2f;
 		internal override Bounds LocalBounds() { return new Bounds(center, new Vector3(2 * radius, Mathf.Max(height, 2 * radius), 2 * radius)); }
 	}
 
@@ -36,27 +36,23 @@ namespace UnityEngine
 	{
 		None = 0,
 		Sides = 1,
-		CollidedSides = 1,
 		Above = 2,
 		CollidedAbove = 2,
-		Below = 4,
-		CollidedBelow = 4
+		Below = 4
 	}
 
 	public class ControllerColliderHit
 	{
-		public CharacterController controller;
 		public Collider collider;
-		public Vector3 point;
 		public Vector3 normal;
 		public Vector3 moveDirection;
 	}
 
 	public class CharacterController : Collider
 	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		public float height = 2f;
+		internal Vector3 center = Vector3.zero;
+		internal float radius = 0.5f;
+		internal float height = 2f;
 		public bool isGrounded { get; private set; }
 		public CollisionFlags collisionFlags { get; private set; }
 
@@ -107,7 +103,7 @@ namespace UnityEngine
 					Vector3 normal = Vector3.zero;
 					normal[axis] = motion[axis] > 0 ? -1f : 1f;
 					flags |= axis == 1 ? (motion.y < 0 ? CollisionFlags.Below : CollisionFlags.Above) : CollisionFlags.Sides;
-					hits.Add(new ControllerColliderHit { controller = this, collider = blocker, normal = normal, point = box.center - normal * box.extents[axis], moveDirection = motion.normalized });
+					hits.Add(new ControllerColliderHit { collider = blocker, normal = normal, moveDirection = motion.normalized });
 				}
 			}
 			transform.position += moved;
@@ -122,9 +118,7 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
-		public Vector3 normal;
-		public float distance;
+		internal float distance;
 	}
 
 	public static class Physics
@@ -197,9 +191,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>Distance along the ray to the box, or -1 when missed or when the ray starts inside.</summary>
-		static float Intersect(Vector3 origin, Vector3 dir, Bounds b, out Vector3 normal)
+		static float Intersect(Vector3 origin, Vector3 dir, Bounds b)
 		{
-			normal = Vector3.zero;
 			if(b.Contains(origin))
 				return -1f;
 			float tMin = 0f, tMax = float.MaxValue;
@@ -212,14 +205,8 @@ namespace UnityEngine
 					continue;
 				}
 				float t1 = (b.min[i] - origin[i]) / dir[i], t2 = (b.max[i] - origin[i]) / dir[i];
-				float n = -1f;
-				if(t1 > t2) { float s = t1; t1 = t2; t2 = s; n = 1f; }
-				if(t1 > tMin)
-				{
-					tMin = t1;
-					normal = Vector3.zero;
-					normal[i] = n;
-				}
+				if(t1 > t2) { float s = t1; t1 = t2; t2 = s; }
+				tMin = Mathf.Max(tMin, t1);
 				tMax = Mathf.Min(tMax, t2);
 				if(tMin > tMax)
 					return -1f;
@@ -235,10 +222,9 @@ namespace UnityEngine
 			{
 				Bounds b = c.bounds;
 				b.size += Vector3.one * (2 * radius);
-				Vector3 normal;
-				float t = Intersect(origin, dir, b, out normal);
+				float t = Intersect(origin, dir, b);
 				if(t >= 0 && t <= distance)
-					hits.Add(new RaycastHit { collider = c, distance = t, normal = normal, point = origin + dir * t - normal * radius });
+					hits.Add(new RaycastHit { collider = c, distance = t });
 			}
 			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
 			return hits;

@@ -43,8 +43,8 @@ namespace UnityEngine
 		public FilterMode filterMode = FilterMode.Bilinear;
 	}
 
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
+	public enum FilterMode { Point, Bilinear }
 
 	public class Texture2D : Texture
 	{
@@ -67,13 +67,12 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public string shaderText;
 		public Color color = Color.white;
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset = Vector2.zero;
 
-		public Material(string contents) { shaderText = contents; }
-		public Material(Material source) { shaderText = source.shaderText; color = source.color; mainTexture = source.mainTexture; mainTextureOffset = source.mainTextureOffset; }
+		public Material(string contents) { }
+		internal Material(Material source) { color = source.color; mainTexture = source.mainTexture; mainTextureOffset = source.mainTextureOffset; }
 	}
 
 	public class Renderer : Component
@@ -99,21 +98,16 @@ namespace UnityEngine
 		{
 			get
 			{
-				Mesh mesh = DrawnMesh();
+				MeshFilter f = GetComponent<MeshFilter>();
+				Mesh mesh = f == null ? null : f.sharedMesh;
 				return mesh == null ? new Bounds(transform.position, Vector3.zero) : Bounds.Transformed(mesh.bounds, transform.localToWorldMatrix);
 			}
 		}
-
-		internal virtual Mesh DrawnMesh() { MeshFilter f = GetComponent<MeshFilter>(); return f == null ? null : f.sharedMesh; }
 	}
 
 	public class MeshRenderer : Renderer { }
 
-	public class SkinnedMeshRenderer : Renderer
-	{
-		public Mesh sharedMesh;
-		internal override Mesh DrawnMesh() { return sharedMesh; }
-	}
+	public class SkinnedMeshRenderer : Renderer { }
 
 	public class GUITexture : Behaviour
 	{
@@ -135,8 +129,8 @@ namespace UnityEngine
 		public float farClipPlane { get; set; } = 1000f;
 		public float near { get { return nearClipPlane; } set { nearClipPlane = value; } }
 		public float far { get { return farClipPlane; } set { farClipPlane = value; } }
-		public float pixelWidth { get { return Screen.width; } }
-		public float pixelHeight { get { return Screen.height; } }
+		internal float pixelWidth { get { return Screen.width; } }
+		internal float pixelHeight { get { return Screen.height; } }
 
 		/// <summary>The screen's width over height unless set.</summary>
 		public float aspect { get { return _aspect ?? (float)Screen.width / Screen.height; } set { _aspect = value; } }
@@ -156,7 +150,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Camera space looks down -z.</summary>
-		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1, 1, -1)) * transform.worldToLocalMatrix; } }
+		internal Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1, 1, -1)) * transform.worldToLocalMatrix; } }
 
 		/// <summary>Pixels from the lower left; z is the distance in front of the camera.</summary>
 		public Vector3 WorldToScreenPoint(Vector3 position)

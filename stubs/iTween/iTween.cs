@@ -1,7 +1,7 @@
 // Stand-in for the iTween tweening script: each call adds a tween to the object that runs over the
 // following frames, waits its "delay", eases and sends its callbacks by SendMessage. Written from
 // the calls the game makes; keys: time, delay, position, isLocal, ignoretimescale, easetype, from,
-// to, x, y, z, amount, name, onstart, onupdate, oncomplete, oncompletetarget.
+// to, x, y, z, amount, onstart, onupdate, oncomplete, oncompletetarget.
 using System;
 using System.Collections;
 using UnityEngine;

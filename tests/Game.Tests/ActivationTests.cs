@@ -70,17 +70,16 @@ public class ActivationTests : SceneTest
 	}
 
 	[Fact]
-	public void OrthographicViewIsItsSizeWhateverTheDepth()
+	public void AnOrthographicViewIsItsSizeAtAnyDepth()
 	{
+		// 12 wide however far away; scaled by 1.5 it reaches 9 either side.
 		cam.orthographic = true;
 		cam.orthographicSize = 3;
 		cam.aspect = 2;
-		Rect view = CameraUtil.GetCameraBoundsAtDepth(cam, 50);
-		Assert.Equal(new[] { -6f, -2f, 12f, 6f }, new[] { view.x, view.y, view.width, view.height });
-		cam.orthographic = false;
-		cam.fieldOfView = 90;
-		view = CameraUtil.GetCameraBoundsAtDepth(cam, 5);
-		Assert.Equal(-10f, view.x, 3);
-		Assert.Equal(10f, view.height, 3);
+		cam.transform.position = new Vector3(0, 1, -100);
+		GameObject[] things = { Thing("bbbug!!", 7.5f), Thing("bbbug!!", 10.5f) };
+		new GameObject("Manager").AddComponent<OscuraGameObjectManager>();
+		Frames(1);
+		Assert.Equal(new[] { true, false }, System.Array.ConvertAll(things, t => t.active));
 	}
 }

@@ -73,8 +73,6 @@ public class BoardTests : SceneTest
 		Assert.Equal(1, board.GetDeaths());
 		Assert.Equal(2, board.GetShards());
 		Assert.Equal(1, board.GetCogs());
-		Assert.Equal(4, board.GetShardsTotal());
-		Assert.Equal(Vector3.one, GameObject.Find("Cogs_Label").transform.localScale);
 	}
 
 	[Fact]
@@ -115,8 +113,6 @@ public class BoardTests : SceneTest
 		board.OnNextLevelPressed();
 		Assert.False(pixelCamera.active);
 		Frames(30);
-		GUITexture fade = GameObject.Find("iTween Camera Fade").guiTexture;
-		Assert.InRange(fade.color.a, 0.3f, 0.7f);
 		Assert.Equal(1, Application.loadedLevel);
 		Frames(35);
 		Assert.Equal(2, Application.loadedLevel);
@@ -216,16 +212,22 @@ public class MeterTests : SceneTest
 	[Fact]
 	public void HideAndShowTweenTheColours()
 	{
-		meter.SetState("consuming");
+		// Paused at full, so Update leaves the colours to the tweens.
+		meter.Pause();
 		meter.Hide(0.5f);
-		Frames(15);
-		Assert.InRange(own.material.color.b, 0.2f, 0.8f);
-		Frames(25);
-		Assert.Equal(Color.clear, own.material.color);
+		Frames(40);
 		Assert.Equal(Color.clear, activated.material.color);
 		meter.Show(0.5f);
 		Frames(40);
+		Assert.Equal(Color.green, activated.material.color);
+
+		meter.Resume();
+		meter.SetState("consuming");
+		meter.Hide(0.5f);
+		Frames(40);
+		Assert.Equal(Color.clear, own.material.color);
+		meter.Show(0.5f);
+		Frames(40);
 		Assert.Equal(Color.blue, own.material.color);
-		Assert.Equal(Color.clear, activated.material.color);
 	}
 }

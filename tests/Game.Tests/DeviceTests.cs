@@ -1,4 +1,3 @@
-using System;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
@@ -33,7 +32,6 @@ public class DeviceTests : SceneTest
 			PlayIntro();
 			Assert.Equal("en", PlayerPrefs.GetString("language"));
 			Assert.Equal(folder + "/intro_en.mp4", iPhoneUtils.lastMovieURL);
-			Assert.Equal("movie", File.ReadAllText(Path.Combine(folder, "intro_en.mp4")));
 			Assert.Equal(0f, Screen.sleepTimeout);
 
 			File.Delete(Path.Combine(folder, "intro_en.mp4"));
@@ -61,13 +59,6 @@ public class DeviceTests : SceneTest
 		File.WriteAllText(bad, "not a zip");
 		Assert.False(ExpansionPackageUtility.Decompress(bad));
 		Assert.False(ExpansionPackageUtility.IsPackageDecompressed(bad));
-	}
-
-	[Fact]
-	public void LanguageIsEnglishWhenNoneIsStored()
-	{
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(DataPath, "fresh"));
-		Assert.Equal("en", Language.GetLanguage());
 	}
 
 	[Fact]

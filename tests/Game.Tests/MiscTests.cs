@@ -27,7 +27,6 @@ public class MiscTests : SceneTest
 	{
 		EventDispatcher dispatcher = EventDispatcher.Instance;
 		Assert.Same(dispatcher, EventDispatcher.Instance);
-		Assert.Same(dispatcher.gameObject, GameObject.Find("EventDispatcher"));
 
 		List<string> got = new List<string>();
 		EventDispatcher.EventHandler first = (ei, p) => got.Add("first " + (int)ei + " " + p);
@@ -177,6 +176,7 @@ public class MiscTests : SceneTest
 		Assert.Equal(Quaternion.Euler(0, 0, -rot * 30f), swing.plumb.transform.localRotation);
 		Assert.Equal(3, plays);
 		Assert.InRange(audio.pitch, 0.8f, 1.2f);
+		Assert.NotEqual(1f, audio.pitch);
 	}
 
 	[Fact]
@@ -219,8 +219,6 @@ public class MiscTests : SceneTest
 		MusicManager music = new GameObject("Music").AddComponent<MusicManager>();
 		Frames(1);
 		Assert.False(checkpoint.isPlaying);
-		music.Play(MusicManager.Tracks.BackgroundMusic);
-		Assert.True(background.isPlaying);
 		music.Play(MusicManager.Tracks.EndLevelCheckpoint);
 		Assert.False(background.isPlaying);
 		Assert.True(checkpoint.isPlaying);

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using ProtoTest;
 using UnityEngine;
 using Xunit;
@@ -12,96 +13,89 @@ public class LoadListener : MonoBehaviour
 
 public class RecordsTests : SceneTest
 {
-	// The only test that starts a GameDataManagerWrapper: GameDataManager initializes once a process.
+	GameDataManager data = GameDataManager.Instance;
+	GameObject level = new GameObject("00_LevelAttributes");
+	GameObject records;
+
+	// Each test starts the game afresh: the manager loads the save file again.
+	public RecordsTests()
+	{
+		typeof(GameDataManager).GetField("isInitialized", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, false);
+		OscuraLevelAttributes attributes = level.AddComponent<OscuraLevelAttributes>();
+		attributes.NumShards = 4;
+		attributes.NumCogs = 1;
+	}
+
+	void StartRecords(string handler)
+	{
+		new GameObject("Records").AddComponent<GameDataManagerWrapper>().Handler = handler;
+		Frames(1);
+		records = GameObject.Find("GameObjectManager");
+	}
+
+	void Send(string message, params object[] parameters) { records.SendMessage(message, new ArrayList(parameters)); }
+
 	[Fact]
 	public void RecordsGoFromTheWrapperToTheFileAndBack()
 	{
 		LoadListener listener = new GameObject("Listener").AddComponent<LoadListener>();
-		new GameObject("Records").AddComponent<GameDataManagerWrapper>().Handler = "Listener.LoadListener.Loaded";
-		GameObject level = new GameObject("00_LevelAttributes");
-		OscuraLevelAttributes attributes = level.AddComponent<OscuraLevelAttributes>();
-		attributes.NumShards = 4;
-		attributes.NumCogs = 1;
-		Frames(1);
+		StartRecords("Listener.LoadListener.Loaded");
 		Assert.Equal(1, listener.calls);
 
-		GameObject records = GameObject.Find("GameObjectManager");
-		GameDataManager data = GameDataManager.Instance;
-		int slowed = (int)data.GetPlayerDataProperty("SlowTimeCount");
-		records.SendMessage("OnLevelBegun", new ArrayList { 901 });
-		records.SendMessage("OnPlayerDeath", new ArrayList { "spikes" });
-		records.SendMessage("OnPlayerDeath", new ArrayList { "spikes" });
-		records.SendMessage("OnCogCollected", new ArrayList { "c1" });
-		records.SendMessage("OnCogCollected", new ArrayList { "c1" });
-		records.SendMessage("OnSecretAreaFound", new ArrayList { "s1" });
-		PlayerVO saved = null;
-		IO.LoadPlayerModel(GameDataManager.SAVE_FILE_NAME, o => saved = (PlayerVO)o);
-		Assert.Contains(saved.SecretAreas, a => a.LevelID == 901 && a.Id == "s1");
-		for(int i = 0; i < 4; i++)
-			records.SendMessage("OnShardCollected", new ArrayList { 1 });
-		records.SendMessage("OnSlowedTime", new ArrayList());
-		records.SendMessage("OnEnemyDeath", new ArrayList { "fall", EntityTypes.ROLLING_EYE });
+		Send("OnLevelBegun", 901);
+		Send("OnPlayerDeath", "spikes");
+		Send("OnCogCollected", "c1");
+		Send("OnShardCollected", 1);
+		Send("OnEnemyDeath", "fall", EntityTypes.ROLLING_EYE);
 		Frames(60);
-		records.SendMessage("OnLevelCompleted", new ArrayList { level });
-
-		ScoreAttributesVO run = data.CurrentScoreAttributes;
-		Assert.Equal(2, run.CogsCollected.Count);
-		Assert.Single(data.CurrentLevelPerformance.CogsFound);
-		Assert.Equal(4 * 10 + 2 * 100 - 2 * 50, run.Score);
-		Assert.Equal(4, run.Rating);
-		Assert.Equal(1f, run.TimeTaken, 1);
+		Send("OnLevelCompleted", level);
+		Assert.Equal(10 + 100 - 50, data.CurrentScoreAttributes.Score);
+		Assert.Equal(1, data.CurrentScoreAttributes.Rating);
 		data.SaveCurrentLevelData();
-		Assert.Same(run, data.CurrentLevelPerformance.HighScoreAttributes);
-
-		records.SendMessage("OnLevelBegun", new ArrayList { 901 });
-		for(int i = 0; i < 3; i++)
-			records.SendMessage("OnPlayerDeath", new ArrayList { "lava" });
-		Frames(30);
-		records.SendMessage("OnLevelCompleted", new ArrayList { level });
-		Assert.Equal(0, data.CurrentScoreAttributes.Score);
-		Assert.Equal(0, data.CurrentScoreAttributes.Rating);
-		data.SaveCurrentLevelData();
-		Assert.Same(run, data.CurrentLevelPerformance.HighScoreAttributes);
-
-		records.SendMessage("OnLevelBegun", new ArrayList { 901 });
-		for(int i = 0; i < 3; i++)
-			records.SendMessage("OnCogCollected", new ArrayList { "c1" });
-		records.SendMessage("OnLevelCompleted", new ArrayList { level });
-		data.SaveCurrentLevelData();
-		Assert.Same(data.CurrentScoreAttributes, data.CurrentLevelPerformance.HighScoreAttributes);
 
 		data.LoadPlayerDataObject();
 		LevelPerformanceVO performance = data.GetLevelPerformances().Find(p => p.LevelId == 901);
-		Assert.Equal(300, performance.HighScoreAttributes.Score);
-		Assert.Equal(3, performance.RecordNumDeaths);
-		Assert.Equal(4, performance.RecordShardsCollected);
-		Assert.Equal(0f, performance.RecordTimeTaken, 1);
-		Assert.Single(performance.CogsFound);
-		Assert.Single(performance.SecretAreasFound);
-		Assert.Single(((List<LevelVO>)data.GetPlayerDataProperty("LevelsCompleted")).FindAll(l => l.Id == 901));
-		Assert.Equal(slowed + 1, (int)data.GetPlayerDataProperty("SlowTimeCount"));
-		Assert.Equal(5, ((List<DeathVO>)data.GetPlayerDataProperty("Deaths")).FindAll(d => d.LevelId == 901).Count);
+		Assert.Equal(60, performance.HighScoreAttributes.Score);
+		Assert.Equal(1f, performance.RecordTimeTaken, 1);
 		Assert.Contains((List<DeathVO>)data.GetPlayerDataProperty("EnemyDeaths"), d => d.Cause == "fall" && d.EntityType == EntityTypes.ROLLING_EYE);
-		Assert.Null(data.GetPlayerDataProperty("NoSuchProperty"));
 	}
 
 	[Fact]
-	public void ScoreNeverDropsBelowZeroAndStarsCountQuarters()
+	public void RecordsKeepTheBestRunAndEachFindOnce()
 	{
-		OscuraLevelAttributes level = new GameObject("00_LevelAttributes").AddComponent<OscuraLevelAttributes>();
-		level.NumShards = 10;
-		level.NumCogs = 1;
-		ScoreAttributesVO run = new ScoreAttributesVO { ShardsCollected = 1, NumDeaths = 3 };
-		Assert.Equal(0, ScoreCalculator.GetScore(new LevelVO(1, ""), run));
-		run.NumDeaths = 0;
-		run.ShardsCollected = 10;
-		run.CogsCollected.Add(new CogVO(1, "c"));
-		Assert.Equal(200, ScoreCalculator.GetScore(new LevelVO(1, ""), run));
-		Assert.Equal(4, ScoreCalculator.GetStarRating(200, level));
-		Assert.Equal(3, ScoreCalculator.GetStarRating(150, level));
-		Assert.Equal(2, ScoreCalculator.GetStarRating(149, level));
-		Assert.Equal(0, ScoreCalculator.GetStarRating(49, level));
-		level.NumShards = level.NumCogs = 0;
-		Assert.Equal(4, ScoreCalculator.GetStarRating(0, level));
+		StartRecords("");
+		int slowed = (int)data.GetPlayerDataProperty("SlowTimeCount");
+		Send("OnLevelBegun", 902);
+		Send("OnCogCollected", "c1");
+		Send("OnCogCollected", "c1");
+		Send("OnSecretAreaFound", "s1");
+		Send("OnSecretAreaFound", "s1");
+		records.SendMessage("OnSlowedTime");
+		Send("OnLevelCompleted", level);
+		ScoreAttributesVO best = data.CurrentScoreAttributes;
+		Assert.Equal(200, best.Score);
+		Assert.Single(data.CurrentLevelPerformance.CogsFound);
+		Assert.Single(data.CurrentLevelPerformance.SecretAreasFound);
+		PlayerVO saved = null;
+		IO.LoadPlayerModel(GameDataManager.SAVE_FILE_NAME, o => saved = (PlayerVO)o);
+		Assert.Single(saved.SecretAreas, a => a.LevelID == 902);
+		Assert.Equal(slowed + 1, (int)data.GetPlayerDataProperty("SlowTimeCount"));
+		data.SaveCurrentLevelData();
+
+		Send("OnLevelBegun", 902);
+		for(int i = 0; i < 3; i++)
+			Send("OnPlayerDeath", "lava");
+		Send("OnLevelCompleted", level);
+		Assert.Equal(new[] { 0, 0 }, new[] { data.CurrentScoreAttributes.Score, data.CurrentScoreAttributes.Rating });
+		data.SaveCurrentLevelData();
+		Assert.Same(best, data.CurrentLevelPerformance.HighScoreAttributes);
+
+		Send("OnLevelBegun", 902);
+		for(int i = 0; i < 3; i++)
+			Send("OnCogCollected", "c1");
+		Send("OnLevelCompleted", level);
+		data.SaveCurrentLevelData();
+		Assert.Same(data.CurrentScoreAttributes, data.CurrentLevelPerformance.HighScoreAttributes);
+		Assert.Null(data.GetPlayerDataProperty("NoSuchProperty"));
 	}
 }

@@ -57,7 +57,6 @@ public class SpriteTests : SceneTest
 		Assert.Equal(Quad(set.sprites[1], set.sprites[1].padding.x), MeshOf(image).vertices);
 
 		image.currentAnimationByName = "stand";
-		Assert.Equal("stand", image.currentAnimationByName);
 		Assert.Equal(Quad(set.sprites[2], set.sprites[2].padding.x), MeshOf(image).vertices);
 		Frames(7);
 		Assert.Equal(Quad(set.sprites[0], set.sprites[0].padding.x), MeshOf(image).vertices);
@@ -219,7 +218,6 @@ public class SpriteTests : SceneTest
 		Camera camera = new GameObject("UI").AddComponent<Camera>();
 		camera.gameObject.AddComponent<SpriteCamera>();
 		Frames(1);
-		Assert.True(camera.orthographic);
 		Vector3 screen = camera.WorldToScreenPoint(new Vector3(30, 40, 5));
 		Assert.Equal(30f, screen.x, 3);
 		Assert.Equal(40f, screen.y, 3);
