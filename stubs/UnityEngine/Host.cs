@@ -288,7 +288,7 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float timeScale = 1f;
-		public static int frameCount { get; private set; }
+		internal static int frameCount { get; private set; }
 		internal static float unscaledDeltaTime;
 
 		internal static void Advance(float dt)
@@ -296,7 +296,7 @@ namespace UnityEngine
 			unscaledDeltaTime = dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
-				frameCount++;
+			frameCount++;
 		}
 
 		internal static void Reset()

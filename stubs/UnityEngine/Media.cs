@@ -18,7 +18,6 @@ namespace UnityEngine
 		internal AnimationClip clip;
 		public WrapMode wrapMode;
 		internal float time;
-		internal float speed = 1f;
 		internal float length { get { return clip.length; } }
 	}
 
@@ -62,7 +61,7 @@ namespace UnityEngine
 		{
 			if(playing == null || !enabled)
 				return;
-			playing.time += Time.deltaTime * playing.speed;
+			playing.time += Time.deltaTime;
 			if((playing.wrapMode == WrapMode.Once || playing.wrapMode == WrapMode.Default) && playing.time >= playing.length)
 			{
 				playing.time = 0f;

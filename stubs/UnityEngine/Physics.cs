@@ -18,17 +18,15 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		internal Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
-		internal override Bounds LocalBounds() { return new Bounds(center, size); }
+		internal override Bounds LocalBounds() { return new Bounds(Vector3.zero, size); }
 	}
 
 	public class CapsuleCollider : Collider
 	{
-		internal Vector3 center = Vector3.zero;
 		internal float radius = 0.5f;
 		internal float height = 2f;
-		internal override Bounds LocalBounds() { return new Bounds(center, new Vector3(2 * radius, Mathf.Max(height, 2 * radius), 2 * radius)); }
+		internal override Bounds LocalBounds() { return new Bounds(Vector3.zero, new Vector3(2 * radius, Mathf.Max(height, 2 * radius), 2 * radius)); }
 	}
 
 	[Flags]
@@ -50,13 +48,12 @@ namespace UnityEngine
 
 	public class CharacterController : Collider
 	{
-		internal Vector3 center = Vector3.zero;
 		internal float radius = 0.5f;
 		internal float height = 2f;
 		public bool isGrounded { get; private set; }
 		public CollisionFlags collisionFlags { get; private set; }
 
-		internal override Bounds LocalBounds() { return new Bounds(center, new Vector3(2 * radius, Mathf.Max(height, 2 * radius), 2 * radius)); }
+		internal override Bounds LocalBounds() { return new Bounds(Vector3.zero, new Vector3(2 * radius, Mathf.Max(height, 2 * radius), 2 * radius)); }
 
 		/// <summary>
 		/// Moves axis by axis (x, y, z), stopping at the faces of the solid colliders in the way,

@@ -214,20 +214,20 @@ public class MeterTests : SceneTest
 	{
 		// Paused at full, so Update leaves the colours to the tweens.
 		meter.Pause();
-		meter.Hide(0.5f);
-		Frames(40);
-		Assert.Equal(Color.clear, activated.material.color);
-		meter.Show(0.5f);
-		Frames(40);
-		Assert.Equal(Color.green, activated.material.color);
+		HideThenShow(activated, Color.green);
 
 		meter.Resume();
 		meter.SetState("consuming");
+		HideThenShow(own, Color.blue);
+	}
+
+	void HideThenShow(MeshRenderer renderer, Color shown)
+	{
 		meter.Hide(0.5f);
 		Frames(40);
-		Assert.Equal(Color.clear, own.material.color);
+		Assert.Equal(Color.clear, renderer.material.color);
 		meter.Show(0.5f);
 		Frames(40);
-		Assert.Equal(Color.blue, own.material.color);
+		Assert.Equal(shown, renderer.material.color);
 	}
 }
