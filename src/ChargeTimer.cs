@@ -40,7 +40,8 @@ public class ChargeTimer : MonoBehaviour {
 	}
 	
 	void Update () {
-        if (isActive)
+        // A time scale of 0 pauses the game, and the meter with it.
+        if (isActive && Time.timeScale > 0)
         {
             if (recharging)
             {
@@ -115,7 +116,8 @@ public class ChargeTimer : MonoBehaviour {
     }
 
     public void Hide(float time){
-        iTween.ColorTo(activatedEffect, new Color(0, 0, 0, 0), time);
+        if (activatedEffect != null)
+            iTween.ColorTo(activatedEffect, new Color(0, 0, 0, 0), time);
         iTween.ColorTo(this.gameObject, new Color(0, 0, 0, 0), time);
     }
 
@@ -123,7 +125,8 @@ public class ChargeTimer : MonoBehaviour {
         // The exact 360 test holds only when the recharge clamp set the value.
         if (prog == 360)
         {
-            iTween.ColorTo(activatedEffect, activatedEffectColor, time);
+            if (activatedEffect != null)
+                iTween.ColorTo(activatedEffect, activatedEffectColor, time);
         }
         else
         {

@@ -240,6 +240,8 @@ public class SpriteButton : MonoBehaviour
 				PropertyInfo property = scriptType.GetProperty(__member);
 				
 				MethodInfo setMethod = property.GetSetMethod();
+				if(setMethod == null)
+					continue;	// Read-only, or no public setter.
 				ParameterInfo[] parameters = setMethod.GetParameters();
 				if(parameters.Length != 1)
 					continue;	// Not a bool parameter.
@@ -266,6 +268,8 @@ public class SpriteButton : MonoBehaviour
 					// Handle method.
 
 					MethodInfo method = scriptType.GetMethod(__member, new Type[]{});
+					if(method == null)
+						continue;	// Only overloads that take parameters.
 					_functionHandler = (FunctionDelegate)Delegate.CreateDelegate(typeof(FunctionDelegate), null, method);
 				}
 			}
@@ -321,6 +325,8 @@ public class SpriteButton : MonoBehaviour
 				PropertyInfo property = script.GetType().GetProperty(__member);
 				
 				MethodInfo setMethod = property.GetSetMethod();
+				if(setMethod == null)
+					continue;	// Read-only, or no public setter.
 				ParameterInfo[] parameters = setMethod.GetParameters();
 				if(parameters.Length != 1)
 					continue;	// Not a bool parameter.
@@ -330,7 +336,7 @@ public class SpriteButton : MonoBehaviour
 				
 				// Create property setter.
 
-				_propertyHandler = (BoolPropertyDelegate)Delegate.CreateDelegate(typeof(BoolPropertyDelegate), script, setMethod);
+				_propertyHandler = (BoolPropertyDelegate)Delegate.CreateDelegate(typeof(BoolPropertyDelegate), setMethod.IsStatic ? null : script, setMethod);
 
 				MethodInfo get = property.GetGetMethod();
 				if(get != null)
@@ -345,7 +351,9 @@ public class SpriteButton : MonoBehaviour
 					// Handle method.
 
 					MethodInfo method = script.GetType().GetMethod(__member, new Type[]{});
-					_functionHandler = (FunctionDelegate)Delegate.CreateDelegate(typeof(FunctionDelegate), script, method);
+					if(method == null)
+						continue;	// Only overloads that take parameters.
+					_functionHandler = (FunctionDelegate)Delegate.CreateDelegate(typeof(FunctionDelegate), method.IsStatic ? null : script, method);
 				}
 			}
 		}

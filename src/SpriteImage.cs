@@ -287,13 +287,13 @@ public class SpriteImage : MonoBehaviour
 		// Update the current time in the animation
 		// Find the frame to display this frame
 
-		float dt = 0.0f;
+		float dt = Time.deltaTime;
 		if(paused > 0.0f)
 		{
 			paused -= Time.deltaTime;
 			if(paused <= 0.0f)
 			{
-				// The overshoot past the pause is added back, so the timing does not drift.
+				// Only the overshoot past the pause counts, so the timing does not drift.
 				dt = -paused;
 			}
 			else
@@ -310,7 +310,6 @@ public class SpriteImage : MonoBehaviour
 		Animation animation = animations[_currentAnimation];
 
 		animation.time += dt * animation.speed;
-		animation.time += Time.deltaTime * animation.speed;
 		
 		int oldFrame = animation.currentFrame;
 		animation.currentFrame = Mathf.FloorToInt(animation.time);

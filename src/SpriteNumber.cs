@@ -392,8 +392,8 @@ public class SpriteNumber : MonoBehaviour
                 }
 
                 // The delegate is bound to this component instance, so it keeps reading that
-                // instance for as long as the delegate is held.
-                _valueDelegate = (IntDelegate)Delegate.CreateDelegate( typeof( IntDelegate ), component, mInfo );
+                // instance for as long as the delegate is held; a static getter is bound to none.
+                _valueDelegate = (IntDelegate)Delegate.CreateDelegate( typeof( IntDelegate ), mInfo.IsStatic ? null : component, mInfo );
                 _number = _valueDelegate();
             }
             else if( minfo.MemberType == MemberTypes.Method )
@@ -405,7 +405,7 @@ public class SpriteNumber : MonoBehaviour
                     continue;
                 }
 
-                _valueDelegate = (IntDelegate)Delegate.CreateDelegate( typeof( IntDelegate ), component, method );
+                _valueDelegate = (IntDelegate)Delegate.CreateDelegate( typeof( IntDelegate ), method.IsStatic ? null : component, method );
                 _number = _valueDelegate();
             }
         }

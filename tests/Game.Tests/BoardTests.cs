@@ -199,6 +199,10 @@ public class MeterTests : SceneTest
 		Frames(30);
 		AssertCircleAt(90);
 		meter.Resume();
+		Time.timeScale = 0f;
+		Frames(30);
+		AssertCircleAt(90);
+		Time.timeScale = 0.5f;
 		Frames(89);
 		Assert.Equal(0, hero.calls);
 		Assert.Equal(Color.blue, own.material.color);
