@@ -521,6 +521,10 @@ public class EnemyController2D : MonoBehaviour
 	/*******************************************************************************************************************************************/
 	//	FIXED UPDATE -> checking for Update to look for player is too demanding and multiple enemies lag the frame rates. Primarily checking if the target is within sight or distance to start chasing...
 	public void FixedUpdate(){
+		// A paused AI looks for nothing, even when a turn or anticipation coroutine set a state.
+		if(isPaused){
+			return;
+		}
 		// Sight checks run on the physics step. States that are waiting for an animation, and the
 		// guard and angry states, do not scan here. The guard state scans from its own Update
 		// logic instead.
@@ -725,6 +729,7 @@ public class EnemyController2D : MonoBehaviour
 	
 	
 	protected void InitChasing(){
+		timeChasing = 0;
 		LinearDirections dir = LinearDirections.left;
 		// chaseTargetDirection comes from the last sight hit in CheckForChase, so the chase starts
 		// out facing the side where the target was last seen.
@@ -791,7 +796,8 @@ public class EnemyController2D : MonoBehaviour
 		}
 		
 		SetLinearDirection(dir);
-		SetState(States.wandering);
+		// A guard that turned during a chase goes back to guarding.
+		SetState(AIType == AITypes.guard ? States.guarding : States.wandering);
 	}
 	
 	protected void DoChangeDirectionWandering(){
@@ -890,6 +896,10 @@ public class EnemyController2D : MonoBehaviour
 		currentSpeed = Mathf.Lerp(currentSpeed, chaseSpeed, speedSmoothing); 
 		float calcSpeed = currentSpeed;
 		timeChasing += Time.deltaTime;
+		if(maxChaseDuration > 0 && timeChasing > maxChaseDuration){
+			EndChasing();
+			return;
+		}
 		switch(movementType){
 			case Movements.walk:
                 if (currentLinearDirection == LinearDirections.right)
@@ -904,8 +914,6 @@ public class EnemyController2D : MonoBehaviour
                 break;
 			case Movements.jump:
 				if(character.isGrounded){
-					// isJumping is cleared only here in the chase state. Wandering and patrolling
-					// jumpers never set it, so their jump velocity never reaches movement.
 					canJump = true;
 					isJumping = false;
 				}else{
@@ -939,7 +947,7 @@ public class EnemyController2D : MonoBehaviour
 		//	stop chasing if target outside boundaries.. no need to stay chasing
 		if(!chaseTargetInSight){
 			// With perseverance at zero or below, the AI never leaves the chase through this path.
-			// maxChaseDuration and canLooseUnisghtedTarget are not read here.
+			// canLooseUnisghtedTarget is not read here.
 			if(chasePerceveranceDuration > 0){
 				if(chaseTargetOutOfSightTime > chasePerceveranceDuration){
 					
@@ -990,6 +998,8 @@ public class EnemyController2D : MonoBehaviour
         float calcSpeed = currentSpeed;
         switch(movementType){
         case Movements.walk:
+        case Movements.jump:
+        case Movements.fly:
             distanceFromGuardPost = Mathf.Abs(currentGuardPost.x - thisTransform.position.x);
             // The last step is clamped so the walk lands on the post's x instead of passing it.
             // For example, at 4 units/s and 60 fps the step is about 0.067, so a remaining
@@ -1083,10 +1093,10 @@ public class EnemyController2D : MonoBehaviour
 					
 
 					velocity = Vector3.zero;
-					// The wander state sets velocity but never sets isJumping, so this velocity is
-					// not added to movement. Grounded frames produce no horizontal movement
-					// either.
+					// Grounded frames produce no horizontal movement; the AI moves while in the
+					// air.
 					velocity.y = jumpSpeed + Mathf.Abs(Physics.gravity.y);  //	- current elevation speed)
+					isJumping = true;
 					
 				}else if (currentLinearDirection == LinearDirections.right){
 					
@@ -1112,19 +1122,19 @@ public class EnemyController2D : MonoBehaviour
 	protected void NextPatrolPoint(){
         if(isPatrolingForward){
             // The index ping-pongs through the waypoints: 0,1,2,1,0,1 and so on. A single waypoint
-            // makes this step to index -1 or 1, which is out of range.
+            // keeps index 0.
             if(patrolPointIndex < waypoints.Length-1){
                 SetPatrolPoint(patrolPointIndex + 1);
             }else{
                 isPatrolingForward = false;
-                SetPatrolPoint(patrolPointIndex - 1);
+                SetPatrolPoint(Mathf.Max(patrolPointIndex - 1, 0));
             }
         }else{
             if(patrolPointIndex  > 0){
                 SetPatrolPoint(patrolPointIndex - 1);
             }else{
                 isPatrolingForward = true;
-                SetPatrolPoint(patrolPointIndex + 1);
+                SetPatrolPoint(Mathf.Min(patrolPointIndex + 1, waypoints.Length-1));
             }
         }
 	}        
@@ -1187,6 +1197,7 @@ public class EnemyController2D : MonoBehaviour
 					
 					velocity = Vector3.zero;
 					velocity.y = jumpSpeed + Mathf.Abs(Physics.gravity.y);  //	- current elevation speed)
+					isJumping = true;
 					//	change directions while jumping mid air
 					
 					//	if past next point,, change direction
@@ -1426,8 +1437,8 @@ public class EnemyController2D : MonoBehaviour
 				}
 
                 if(idleWhenChangingDirection){
-					// A chasing AI that hits an obstacle turns and then ends up wandering,
-					// whatever its AI type.
+					// A chasing AI that hits an obstacle turns and then wanders, or guards if it
+					// is a guard.
 					if(currentState == States.wandering || currentState == States.chasing){
                     	SetState(States.changeDirectionWandering);
 					}else if(currentState == States.patroling){
@@ -1462,9 +1473,7 @@ public class EnemyController2D : MonoBehaviour
 			yield return new WaitForSeconds(deathEffectDuration);
 			pe.emit = false;
 			
-			// Only the emitter component is destroyed. The spawned effect object itself is left
-			// behind.
-			Destroy(pe);
+			Destroy(pe.gameObject);
 			Destroy(gameObject);
 		}else{
 			Destroy(gameObject);

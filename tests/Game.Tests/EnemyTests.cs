@@ -57,6 +57,9 @@ public class EnemyTests : SceneTest
 		a.transform.position = new Vector3(-3, 1, 0);
 		b.transform.position = new Vector3(3, 1, 0);
 		EnemyController2D enemy = Enemy(0, EnemyController2D.AITypes.patrol, e => e.waypoints = new[] { a, b });
+		GameObject only = new GameObject("Only");
+		only.transform.position = new Vector3(40, 1, 0);
+		EnemyController2D single = Enemy(37, EnemyController2D.AITypes.patrol, e => e.waypoints = new[] { only });
 		List<int> ends = new List<int>();
 		for(int i = 0; i < 1200; i++)
 		{
@@ -67,6 +70,31 @@ public class EnemyTests : SceneTest
 			Assert.InRange(X(enemy), -3.5f, 3.5f);
 		}
 		Assert.Equal(new[] { -1, 1, -1 }, ends.GetRange(0, 3));
+		Assert.Equal(40f, X(single), 0);
+	}
+
+	[Fact]
+	public void JumpersHopAlong()
+	{
+		EnemyController2D wanderer = Enemy(0, EnemyController2D.AITypes.wander, e => e.movementType = EnemyController2D.Movements.jump);
+		GameObject a = new GameObject("A"), b = new GameObject("B");
+		a.transform.position = new Vector3(57, 1, 0);
+		b.transform.position = new Vector3(63, 1, 0);
+		EnemyController2D patroller = Enemy(60, EnemyController2D.AITypes.patrol, e =>
+		{
+			e.movementType = EnemyController2D.Movements.jump;
+			e.waypoints = new[] { a, b };
+		});
+		float top = 0, farthest = 0;
+		for(int i = 0; i < 240; i++)
+		{
+			Host.Step();
+			top = Mathf.Max(top, wanderer.transform.position.y);
+			farthest = Mathf.Max(farthest, X(patroller));
+		}
+		Assert.True(top > 3);
+		Assert.True(X(wanderer) > 5);
+		Assert.True(farthest > 63);
 	}
 
 	[Fact]
@@ -79,6 +107,34 @@ public class EnemyTests : SceneTest
 		enemy.SetState(EnemyController2D.States.guarding);
 		Assert.Equal(EnemyController2D.States.returningToGuardPost, enemy.GetState());
 		Frames(600);
+		Assert.Equal(EnemyController2D.States.guarding, enemy.GetState());
+		Assert.Equal(0f, X(enemy), 1);
+
+		EnemyController2D jumper = Enemy(40, EnemyController2D.AITypes.guard, e => e.movementType = EnemyController2D.Movements.jump);
+		jumper.transform.position = new Vector3(44, 1, 0);
+		jumper.SetState(EnemyController2D.States.guarding);
+		Frames(600);
+		Assert.Equal(EnemyController2D.States.guarding, jumper.GetState());
+		Assert.Equal(40f, X(jumper), 1);
+	}
+
+	[Fact]
+	public void GuardThatTurnsAtAWallInAChaseGoesBackToGuarding()
+	{
+		Box("Wall", new Vector3(3, 2, 0), new Vector3(1, 4, 4));
+		hero.transform.position = new Vector3(8, 1, 0);
+		EnemyController2D enemy = Enemy(0, EnemyController2D.AITypes.guard);
+		List<EnemyController2D.States> seen = new List<EnemyController2D.States>();
+		for(int i = 0; i < 600; i++)
+		{
+			Host.Step();
+			if(enemy.GetState() == EnemyController2D.States.chasing)
+				hero.transform.position = new Vector3(60, 1, 0);
+			if(seen.Count == 0 || seen[seen.Count - 1] != enemy.GetState())
+				seen.Add(enemy.GetState());
+		}
+		Assert.Contains(EnemyController2D.States.changeDirectionWandering, seen);
+		Assert.DoesNotContain(EnemyController2D.States.wandering, seen);
 		Assert.Equal(EnemyController2D.States.guarding, enemy.GetState());
 		Assert.Equal(0f, X(enemy), 1);
 	}
