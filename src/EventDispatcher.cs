@@ -63,20 +63,26 @@ public class EventDispatcher : MonoBehaviour
 	
 	public void SendEvent(EventIndex __ei, object __param)
 	{
+		// An event sent from a handler leaves the outer dispatch locked, and a handler that throws
+		// still releases the lock.
+		bool wasLocked = _lockAddAndRemove;
 		_lockAddAndRemove = true;
 		
 		List<EventHandler> list;
 		
-		if(_handlerMap.TryGetValue(__ei, out list))
+		try
 		{
-			// If a handler throws, the lock is never released and every later add or remove is
-			// refused.
-			foreach(EventHandler __handler in list)
+			if(_handlerMap.TryGetValue(__ei, out list))
 			{
-				__handler(__ei, __param);
+				foreach(EventHandler __handler in list)
+				{
+					__handler(__ei, __param);
+				}
 			}
 		}
-		
-		_lockAddAndRemove = false;
+		finally
+		{
+			_lockAddAndRemove = wasLocked;
+		}
 	}
 }

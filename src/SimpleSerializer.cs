@@ -82,13 +82,14 @@ public class SimpleSerializer
 	{
 		Field f = _fields.Find(delegate (Field o){ return o.key.Equals(__key, StringComparison.InvariantCultureIgnoreCase);} );
 		
+		// The text form has no null, so a null string is kept as the empty string it reads back as.
 		if(f == null)
 		{
-			_fields.Add(new Field(__key, __val));
+			_fields.Add(new Field(__key, __val ?? ""));
 		}
 		else
 		{
-			f.val = __val;
+			f.val = __val ?? "";
 		}
 	}
 	
@@ -96,13 +97,14 @@ public class SimpleSerializer
 	{
 		Field f = _fields.Find(delegate (Field o){ return o.key.Equals(__key, StringComparison.InvariantCultureIgnoreCase);} );
 		
+		// As with strings, a null array is kept as the empty array it reads back as.
 		if(f == null)
 		{
-			_fields.Add(new Field(__key, __val, __lineLength));
+			_fields.Add(new Field(__key, __val ?? new int[0], __lineLength));
 		}
 		else
 		{
-			f.val = __val;
+			f.val = __val ?? new int[0];
 			f.meta = __lineLength;
 		}
 	}
@@ -152,8 +154,8 @@ public class SimpleSerializer
 		for(int i = 0; i < _fields.Count; i++)
 		{
 			Field f	= _fields[i];
-			// A field holding null throws here; fields created while deserializing get a value
-			// before being added.
+			// Every field holds a value: Write keeps no null, and fields created while deserializing
+			// get a value before being added.
 			Type t	= f.val.GetType();
 			
 			sb.Append(InternalToTextType(t));
@@ -163,10 +165,10 @@ public class SimpleSerializer
 			
 			if(t.IsArray)
 			{
-				// No line length means a single line; with lineLength 4, a newline precedes
+				// No line length, or 0, means a single line; with lineLength 4, a newline precedes
 				// elements 0, 4, 8, and so on.
 				int lineLength = Int32.MaxValue;
-				if((f.meta != null) && (f.meta.GetType() == typeof(int)))
+				if((f.meta != null) && (f.meta.GetType() == typeof(int)) && ((int)f.meta != 0))
 				{
 					lineLength = (int)f.meta;
 				}
@@ -353,6 +355,8 @@ public class SimpleSerializer
 	{
 		int startIdx		= __value.IndexOf("(") + 1;
 		int endIdx			= __value.IndexOf(")");
+		if(endIdx < startIdx)
+			return false;
 		string subString	= __value.Substring(startIdx, endIdx-startIdx);
 		string[] items		= subString.Length == 0 ? new string[0] : subString.Split(',');
 		

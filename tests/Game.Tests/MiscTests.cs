@@ -56,6 +56,17 @@ public class MiscTests : SceneTest
 		Assert.Contains("Cannot remove handler while dispatching messages", log);
 		dispatcher.SendEvent((EventIndex)1, 0);
 		Assert.Equal(new[] { "second 1 0" }, got);
+
+		got.Clear();
+		dispatcher.AddHandler((EventIndex)5, (ei, p) => dispatcher.SendEvent((EventIndex)6, null));
+		dispatcher.AddHandler((EventIndex)5, meddler);
+		log = Console(() => dispatcher.SendEvent((EventIndex)5, null));
+		Assert.Contains("Cannot add handler while dispatching messages", log);
+		dispatcher.AddHandler((EventIndex)6, (ei, p) => { throw new InvalidOperationException(); });
+		Assert.Throws<InvalidOperationException>(() => dispatcher.SendEvent((EventIndex)5, null));
+		dispatcher.AddHandler((EventIndex)1, first);
+		dispatcher.SendEvent((EventIndex)1, 2);
+		Assert.Equal(new[] { "second 1 2", "first 1 2" }, got);
 	}
 
 	[Fact]
@@ -66,14 +77,16 @@ public class MiscTests : SceneTest
 		writer.Write("name", "bob");
 		writer.Write("grid", new[] { 1, 2, 3, 4 }, 3);
 		writer.Write("score", 6);
+		writer.Write("nothing", (string)null);
 		string text = writer.Serialize();
-		Assert.Equal("int Score = 6;\nstring name = bob;\nint[] grid = (\n1, 2, 3, \n4);\n", text);
+		Assert.Equal("int Score = 6;\nstring name = bob;\nint[] grid = (\n1, 2, 3, \n4);\nstring nothing = ;\n", text);
 
 		SimpleSerializer reader = new SimpleSerializer();
 		reader.Deserialize(text);
 		Assert.Equal(6, reader.ReadInt("SCORE", -1));
 		Assert.Equal("bob", reader.ReadString("Name", null));
 		Assert.Equal(new[] { 1, 2, 3, 4 }, reader.ReadArray("grid"));
+		Assert.Equal("", reader.ReadString("nothing", null));
 	}
 
 	[Fact]
