@@ -21,7 +21,7 @@ public class ExpansionPackageUtility
 		}
 		
 		int              version     = -1;
-		string           packageName = string.Empty, packageLocation = string.Empty;
+		string           packageName = string.Empty, versionName = string.Empty;
 		string           path        = string.Empty, normal         = string.Empty;
 		
 		AndroidJavaClass       environment         = new AndroidJavaClass("android.os.Environment");
@@ -33,9 +33,8 @@ public class ExpansionPackageUtility
 		packageName = jo.Call<string>("getPackageName");
 		
 		AndroidJavaClass  application       = new AndroidJavaClass("lanroto.util.ApplicationUtility");
-		// versionName goes into packageLocation, which is never used; only versionCode appears in
-		// the file name.
-		packageLocation = application.CallStatic<string>("versionName", new object[] { jo, packageName });
+		// versionName is never used; only versionCode appears in the file name.
+		versionName     = application.CallStatic<string>("versionName", new object[] { jo, packageName });
 		version         = application.CallStatic<int>   ("versionCode", new object[] { jo, packageName });
 		
 		path	= normal + EXP_PATH + packageName + SEPARATOR_DIRECTORY;

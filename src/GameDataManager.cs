@@ -146,9 +146,9 @@ public sealed class GameDataManager {
         // create score attributes
         currentScoreAttributes = new ScoreAttributesVO();
 
-        // Despite the name, true means an existing record was found. When nothing matches, the
-        // loop leaves currentLevelPerformance on the last entry until the code below replaces it.
-        bool needsNewLevelObj = false;
+        // When nothing matches, the loop leaves currentLevelPerformance on the last entry until the
+        // code below replaces it.
+        bool foundLevelPerformance = false;
 
         List<LevelPerformanceVO> levelPerformances = playerData.LevelPerformances;
 
@@ -158,12 +158,12 @@ public sealed class GameDataManager {
 
             if (currentLevelPerformance.LevelId == currentLevel.Id)
             {
-                needsNewLevelObj = true;
+                foundLevelPerformance = true;
                 break;
             }
         }
 
-        if (!needsNewLevelObj)
+        if (!foundLevelPerformance)
         {
             currentLevelPerformance = new LevelPerformanceVO(currentLevel.Id);
             playerData.LevelPerformances.Add(currentLevelPerformance);
@@ -216,20 +216,19 @@ public sealed class GameDataManager {
 
         //keep track of each level's total completion
         List<LevelVO> completedLevels = playerData.LevelsCompleted;
-        // True means the level is not yet in the list, despite the name.
-        bool completedLevelExists = true;
+        bool isNewCompletedLevel = true;
         LevelVO completedLevel;
         for (int i = 0, len = completedLevels.Count; i < len; i++)
         {
             completedLevel = completedLevels[i];
             if (completedLevel.Id == currentLevel.Id)
             {
-                completedLevelExists = false;
+                isNewCompletedLevel = false;
             }
         }
 
         //store this level as complete, if it's not already in the list
-        if (completedLevelExists)
+        if (isNewCompletedLevel)
         {
             playerData.LevelsCompleted.Add(currentLevel);
         }
@@ -259,7 +258,7 @@ public sealed class GameDataManager {
         currentScoreAttributes.CogsCollected.Add(cog);
 
         //Prevent duplicates
-        bool cogExists = true;
+        bool isNewCog = true;
         List<CogVO> persistentCollectedCogs = playerData.Cogs;
         {
             CogVO pCog;
@@ -269,14 +268,14 @@ public sealed class GameDataManager {
                 pCog = persistentCollectedCogs[i];
                 if (pCog.Id == cog.Id && pCog.LevelID == cog.LevelID)
                 {
-                    cogExists = false;
+                    isNewCog = false;
                     break;
                 }
             }
         }
 
         //Persist Cogs Collected, if it's not already been stored
-        if (cogExists)
+        if (isNewCog)
         {
             persistentCollectedCogs.Add(cog);
 
@@ -291,7 +290,7 @@ public sealed class GameDataManager {
         SecretAreaVO secretArea = new SecretAreaVO(currentLevel.Id, areaId);
 
         //Prevent duplicates
-        bool secretAreaExists = true;
+        bool isNewSecretArea = true;
         List<SecretAreaVO> persistentSecretsFound = playerData.SecretAreas;
         {
             SecretAreaVO pSecretArea;
@@ -301,14 +300,14 @@ public sealed class GameDataManager {
                 pSecretArea = persistentSecretsFound[i];
                 if (pSecretArea.Id == secretArea.Id && pSecretArea.LevelID == secretArea.LevelID)
                 {
-                    secretAreaExists = false;
+                    isNewSecretArea = false;
                     break;
                 }
             }
         }
 
         //Persist Secrets Found, if it's not already been stored
-        if (secretAreaExists)
+        if (isNewSecretArea)
         {
             persistentSecretsFound.Add(secretArea);
             currentLevelPerformance.SecretAreasFound.Add(secretArea);

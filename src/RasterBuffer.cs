@@ -164,14 +164,14 @@ public class RasterBuffer
 		float	leftStart = __v0.x;
 		float	rightStart = leftStart;
 			
-		for(int index = yStart; index >= yEnd; index--)
+		for(int y = yStart; y >= yEnd; y--)
 		{
 			int xStart = Mathf.CeilToInt(leftStart);
 			int xEnd = Mathf.CeilToInt(rightStart);
 			
 			// A span covers x from ceil(left) up to, but not including, ceil(right).
-			for(int index2 = xStart; index2 < xEnd; index2++)
-				PlotPixelAdditive(index2, index, new Color(0.2f, 0.0f, 0.0f, 1.0f));
+			for(int x = xStart; x < xEnd; x++)
+				PlotPixelAdditive(x, y, new Color(0.2f, 0.0f, 0.0f, 1.0f));
 			
 			leftStart -= slopeLeftToTop;
 			rightStart -= slopeRightToTop;
@@ -194,13 +194,13 @@ public class RasterBuffer
 		float	leftStart = __v0.x - slopeTopToLeft;
 		float	rightStart = __v1.x - slopeTopToRight;
 		
-		for(int index = yStart; index >= yEnd; index--)
+		for(int y = yStart; y >= yEnd; y--)
 		{
 			int xStart = Mathf.CeilToInt(leftStart);
 			int xEnd = Mathf.CeilToInt(rightStart);
 			
-			for(int index2 = xStart; index2 < xEnd; index2++)
-				PlotPixelAdditive(index2, index, new Color(0.0f, 0.2f, 0.0f, 1.0f));
+			for(int x = xStart; x < xEnd; x++)
+				PlotPixelAdditive(x, y, new Color(0.0f, 0.2f, 0.0f, 1.0f));
 			
 			leftStart -= slopeTopToLeft;
 			rightStart -= slopeTopToRight;

@@ -732,19 +732,19 @@ public class SpriteButton : MonoBehaviour
 		if(_boundsFrame != _frame)
 		{		
 			Vector3 worldLB = transform.TransformPoint(_offset);
-			Vector3 worldLT = transform.TransformPoint(_offset + Vector2.right * _size.x);
-			Vector3 worldRT = transform.TransformPoint(_offset + Vector2.up * _size.y);
-			Vector3 worldRB = transform.TransformPoint(_offset + _size);
+			Vector3 worldRB = transform.TransformPoint(_offset + Vector2.right * _size.x);
+			Vector3 worldLT = transform.TransformPoint(_offset + Vector2.up * _size.y);
+			Vector3 worldRT = transform.TransformPoint(_offset + _size);
 			
 			worldLB = __cam.WorldToScreenPoint(worldLB);
+			worldRB = __cam.WorldToScreenPoint(worldRB);
 			worldLT = __cam.WorldToScreenPoint(worldLT);
 			worldRT = __cam.WorldToScreenPoint(worldRT);
-			worldRB = __cam.WorldToScreenPoint(worldRB);
 			
-			_screenBounds.x = Mathf.Min(worldLB.x, Mathf.Min(worldLT.x, Mathf.Min(worldRT.x, worldRB.x)));
-			_screenBounds.y = Mathf.Min(worldLB.y, Mathf.Min(worldLT.y, Mathf.Min(worldRT.y, worldRB.y)));
-			_screenBounds.width = Mathf.Max(worldLB.x, Mathf.Max(worldLT.x, Mathf.Max(worldRT.x, worldRB.x))) - _screenBounds.x;
-			_screenBounds.height = Mathf.Max(worldLB.y, Mathf.Max(worldLT.y, Mathf.Max(worldRT.y, worldRB.y))) - _screenBounds.y;
+			_screenBounds.x = Mathf.Min(worldLB.x, Mathf.Min(worldRB.x, Mathf.Min(worldLT.x, worldRT.x)));
+			_screenBounds.y = Mathf.Min(worldLB.y, Mathf.Min(worldRB.y, Mathf.Min(worldLT.y, worldRT.y)));
+			_screenBounds.width = Mathf.Max(worldLB.x, Mathf.Max(worldRB.x, Mathf.Max(worldLT.x, worldRT.x))) - _screenBounds.x;
+			_screenBounds.height = Mathf.Max(worldLB.y, Mathf.Max(worldRB.y, Mathf.Max(worldLT.y, worldRT.y))) - _screenBounds.y;
 			
 			_boundsFrame = _frame;
 		}
@@ -761,14 +761,14 @@ public class SpriteButton : MonoBehaviour
 		Gizmos.color = Color.yellow;
 		
 		Vector3 worldLB = transform.TransformPoint(_offset);
-		Vector3 worldLT = transform.TransformPoint(_offset + Vector2.right * _size.x);
-		Vector3 worldRT = transform.TransformPoint(_offset + Vector2.up * _size.y);
-		Vector3 worldRB = transform.TransformPoint(_offset + _size);
+		Vector3 worldRB = transform.TransformPoint(_offset + Vector2.right * _size.x);
+		Vector3 worldLT = transform.TransformPoint(_offset + Vector2.up * _size.y);
+		Vector3 worldRT = transform.TransformPoint(_offset + _size);
 		
+		Gizmos.DrawLine(worldLB, worldRB);
 		Gizmos.DrawLine(worldLB, worldLT);
-		Gizmos.DrawLine(worldLB, worldRT);
+		Gizmos.DrawLine(worldLT, worldRT);
 		Gizmos.DrawLine(worldRT, worldRB);
-		Gizmos.DrawLine(worldRB, worldLT);
 	}
 
 	public void SetHandler(FunctionDelegate __functionHandler)

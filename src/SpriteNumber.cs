@@ -485,21 +485,21 @@ public class SpriteNumber : MonoBehaviour
 
             // Six indices form two triangles per quad, (0,1,2) and (2,3,0), with corners in the
             // order bottom-left, top-left, top-right, bottom-right.
-            int[] numbers = new int[6 * maxDigits];
+            int[] triangles = new int[6 * maxDigits];
 
             for( int ii = 0; ii < maxDigits; ii++ )
             {
-                numbers[ii * 6 + 0] = ii * 4 + 0;
-                numbers[ii * 6 + 1] = ii * 4 + 1;
-                numbers[ii * 6 + 2] = ii * 4 + 2;
-                numbers[ii * 6 + 3] = ii * 4 + 2;
-                numbers[ii * 6 + 4] = ii * 4 + 3;
-                numbers[ii * 6 + 5] = ii * 4 + 0;
+                triangles[ii * 6 + 0] = ii * 4 + 0;
+                triangles[ii * 6 + 1] = ii * 4 + 1;
+                triangles[ii * 6 + 2] = ii * 4 + 2;
+                triangles[ii * 6 + 3] = ii * 4 + 2;
+                triangles[ii * 6 + 4] = ii * 4 + 3;
+                triangles[ii * 6 + 5] = ii * 4 + 0;
             }
 
             _mesh.vertices = _vertices;
             _mesh.uv = _uvs;
-            _mesh.triangles = numbers;
+            _mesh.triangles = triangles;
         }
 
         // Exactly ten GUIDs are needed, indexed by digit value 0 to 9; any other count leaves the
@@ -546,10 +546,10 @@ public class SpriteNumber : MonoBehaviour
                 Rect source = sprite.source;
 
                 _numbers[ii].uvs = new Vector2[4];
-                _numbers[ii].uvs[0] = new Vector2( source.x, source.y );    //  TL
-                _numbers[ii].uvs[1] = new Vector2( source.x, source.y + source.height );    //  BL
-                _numbers[ii].uvs[2] = new Vector2( source.x + source.width, source.y + source.height ); //  BR
-                _numbers[ii].uvs[3] = new Vector2( source.x + source.width, source.y ); //  TR
+                _numbers[ii].uvs[0] = new Vector2( source.x, source.y );    //  BL
+                _numbers[ii].uvs[1] = new Vector2( source.x, source.y + source.height );    //  TL
+                _numbers[ii].uvs[2] = new Vector2( source.x + source.width, source.y + source.height ); //  TR
+                _numbers[ii].uvs[3] = new Vector2( source.x + source.width, source.y ); //  BR
             }
         }
 

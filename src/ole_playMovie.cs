@@ -22,18 +22,18 @@ public class ole_playMovie : MonoBehaviour
 		// Now dispose of the java class
 		}
 		PlayerPrefs.SetString("language", languageCode);
-		string path2 = ExpansionPackageUtility.GetExternalResourceLocation();
+		string packageLocation = ExpansionPackageUtility.GetExternalResourceLocation();
 		// The package is unpacked only when it is not already decompressed.
-		if (!ExpansionPackageUtility.IsPackageDecompressed(path2))
+		if (!ExpansionPackageUtility.IsPackageDecompressed(packageLocation))
 		{
-			ExpansionPackageUtility.Decompress(path2);
+			ExpansionPackageUtility.Decompress(packageLocation);
 		}
 			
 		language = Language.GetLanguage();
 		// The package unpacks into the folder that holds it. With fileName "intro" and language
 		// "en", the path ends in "intro_en.mp4". Nothing plays if that file is missing, and any
 		// input cancels playback.
-		string path = System.IO.Path.GetDirectoryName(path2) + "/" + fileName + "_" + language + ".mp4";
+		string path = System.IO.Path.GetDirectoryName(packageLocation) + "/" + fileName + "_" + language + ".mp4";
 		if (ExpansionPackageUtility.FileExists(path))
 			iPhoneUtils.PlayMovieURL(path, Color.black, iPhoneMovieControlMode.CancelOnInput);
 
