@@ -139,9 +139,6 @@ public class ChargeTimer : MonoBehaviour {
     /// infinity, so the meter fills or empties in one frame.
     /// </summary>
     private float ConvertToRate(float toConvert) {
-        float result = 0f;
-
-        result = 360 / toConvert;
-        return result;
+        return 360 / toConvert;
     }
 }

@@ -1143,7 +1143,7 @@ public class EnemyController2D : MonoBehaviour
 		if(waypoints[index]){
         	// The point is read from the old index before the index is updated, so
         	// currentPatrolPoint stays one step behind patrolPointIndex.
-        	currentPatrolPoint = (GameObject)waypoints[patrolPointIndex];
+        	currentPatrolPoint = waypoints[patrolPointIndex];
         	patrolPointIndex = index;
 		}
     }

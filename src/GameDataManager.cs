@@ -240,7 +240,7 @@ public sealed class GameDataManager {
     public void OnPlayerDeath(string cause) {
         currentScoreAttributes.NumDeaths++;
         // Every death is appended, so this list grows across runs without limit.
-        playerData.Deaths.Add(new DeathVO(currentLevel.Id, currentLevel.EnvironmentId, cause, "PLAYER"));
+        playerData.Deaths.Add(new DeathVO(currentLevel.Id, currentLevel.EnvironmentId, cause, EntityTypes.PLAYER));
         Debug.Log("GameDataManager: Updating death tally...");
         Debug.Log("currentScoreAttributes.NumDeaths:"+currentScoreAttributes.NumDeaths);
         Debug.Log("playerData.Deaths.Count: "+ playerData.Deaths.Count);

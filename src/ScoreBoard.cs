@@ -159,7 +159,7 @@ public class ScoreBoard : MonoBehaviour
 
     public int GetBestTimeSeconds()
     {
-        return (int)(BTime) % 60;
+        return BTime % 60;
     }
 
     public int GetBestTimeMinutes()

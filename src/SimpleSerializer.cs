@@ -276,9 +276,8 @@ public class SimpleSerializer
 					continue;
 				}
 				
-				object obj = null;
 				// The out parameter comes back through args[0] after Invoke.
-				object[] args = new object[2] { obj, value };
+				object[] args = new object[2] { null, value };
 
 				if(!(bool)mi.Invoke(this, args))
 					continue;
@@ -375,8 +374,7 @@ public class SimpleSerializer
 		
 		for(int i = 0; i < items.Length; i++)
 		{
-			object obj 		= null;
-			object[] args 	= new object[2] { obj, items[i] };
+			object[] args 	= new object[2] { null, items[i] };
 			
 			if((bool)mi.Invoke(this, args))
 			{

@@ -16,13 +16,10 @@ public class tk2dFont : MonoBehaviour
 
 	public tk2dFontData data;
 
-	/// <summary>
-	/// 0x280 is 640.
-	/// </summary>
-	public int targetHeight = 0x280;
+	public int targetHeight = 640;
 
 	public float targetOrthoSize = 1f;
 
 	[NonSerialized, HideInInspector]
-	public int numCharacters = 0x100;
+	public int numCharacters = 256;
 }
