@@ -36,10 +36,11 @@ public class OscuraGameObjectManager : MonoBehaviour {
 		// find all enemies, add em to our lists
 		for(int i = 0; i < objects.Length; i++) {
 			GameObject obj = objects[i];
+			OscuraGameObjectManager other = obj.GetComponent<OscuraGameObjectManager>();
 			// A second manager on a different object makes this one remove itself, unless that one
 			// already stood down; a second check on the same object is skipped by the object
 			// comparison.
-			if(obj.GetComponent<OscuraGameObjectManager>() != null && obj.GetComponent<OscuraGameObjectManager>().enabled && obj != this.gameObject) {
+			if(other != null && other.enabled && obj != this.gameObject) {
 				// We found another object with an OscuraGameObjectManager component. This is okay - as long as
 				// it's not THIS Manager (i.e., both are attached to the same object)
 				Debug.LogError("OscuraGameObjectManager::Awake(): OscuraGameObjectManager is a singleton component (Only one can exist in the scene). This scene currently already has an EnemyManager. Please rectify.");

@@ -80,31 +80,33 @@ public class SimpleSerializer
 	
 	public void Write(string __key, string __val)
 	{
+		// The text form has no null, so a null string is kept as the empty string it reads back as.
+		__val = __val ?? "";
 		Field f = _fields.Find(delegate (Field o){ return o.key.Equals(__key, StringComparison.InvariantCultureIgnoreCase);} );
 		
-		// The text form has no null, so a null string is kept as the empty string it reads back as.
 		if(f == null)
 		{
-			_fields.Add(new Field(__key, __val ?? ""));
+			_fields.Add(new Field(__key, __val));
 		}
 		else
 		{
-			f.val = __val ?? "";
+			f.val = __val;
 		}
 	}
 	
 	public void Write(string __key, int[] __val, int __lineLength)
 	{
+		// As with strings, a null array is kept as the empty array it reads back as.
+		__val = __val ?? new int[0];
 		Field f = _fields.Find(delegate (Field o){ return o.key.Equals(__key, StringComparison.InvariantCultureIgnoreCase);} );
 		
-		// As with strings, a null array is kept as the empty array it reads back as.
 		if(f == null)
 		{
-			_fields.Add(new Field(__key, __val ?? new int[0], __lineLength));
+			_fields.Add(new Field(__key, __val, __lineLength));
 		}
 		else
 		{
-			f.val = __val ?? new int[0];
+			f.val = __val;
 			f.meta = __lineLength;
 		}
 	}
